@@ -1,0 +1,30 @@
+using UnityEngine.UI;
+using UnityEngine;
+
+/// <summary>
+/// 类说明：文字翻译
+/// </summary>
+
+public class LocalizationListener :  MonoBehaviour
+{
+    public TextType key;
+    private Text mText;
+    void Start() {
+        mText = GetComponent<Text>();
+        OnChangeLanguage();
+        Localization.OnChangeLanguage += OnChangeLanguage;
+    }
+
+    private void OnDestroy()
+    {
+        Localization.OnChangeLanguage -= OnChangeLanguage;
+    }
+
+    void OnChangeLanguage()
+    {
+        if (mText!=null&&((int)key)!=0)
+        {
+            mText.text = Localization.GetValue(key);
+        } 
+    }
+}
