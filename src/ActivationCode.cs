@@ -38,7 +38,7 @@ public class ActivationCode : MonoBehaviour {
             try
             {
                 JsonData dic = JsonMapper.ToObject(www.text);
-                if (!dic.Contains("message"))
+                if (!dic.ContainsKey("message"))
                 {
                     //通过
                     PlayerPrefs.SetInt(SystemInfo.deviceUniqueIdentifier, 1);

@@ -529,7 +529,7 @@ public class GameInfo
                 return;
             }
 
-            int addNum = UserData.signInfo.CollectFaithNum(true);
+            List<int> addNum = UserData.signInfo.CollectFaithNum(true);
 
             UIEffects.Instance.PlayCollectFlameEffect(addNum);//产生一个光圈效果，吸入到带角的图标中
         }

@@ -50,6 +50,7 @@ public class GameManager : MonoBehaviour {
         ///初始化系统配置
         SysData.Initialize();
         UserData.Initialize();
+        UserData.LoadGameData();
     }
     void Start()
     {

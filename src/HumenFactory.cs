@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Define;
 using LitJson;
 using DG.Tweening;
-using Utils;
 
 public class HumenFactory : MonoBehaviour
 {

@@ -78,8 +78,8 @@ public class Localization  {
     {
         string keyStr = Enum.GetName(typeof(TextType), key);
         Type type = text.GetType();
-        PropertyInfo sd = type.GetProperty(keyStr);
-        string value = (string)sd.GetValue(text, null);
+        FieldInfo sd = type.GetField(keyStr);
+        string value = (string)sd.GetValue(text);
         return value;
     }
 

@@ -589,7 +589,7 @@ public class SkillMap
         // skill ends.
         int num = UserData.gameInfo.RedPopulationNum(10, 30, 0);
         string title = "洪涝爆发,损失人口:" + num + "人";
-        UITipCtrl.Tip(title, TipType.Msg, endTime: endTime);
+        UITipCtrl.Tip(title, TipType.Msg, playtime: endTime);
     }
 
     /// <summary>
@@ -753,7 +753,7 @@ public class SkillMap
         // Storms cost 5 to 10 people.
         int num = UserData.gameInfo.RedPopulationNum(5, 10, 0);
         string title = "风暴出现,损失人口:" + num + "人";
-        UITipCtrl.Tip(title, TipType.Msg, endTime: endTime);
+        UITipCtrl.Tip(title, TipType.Msg, playtime: endTime);
 
         ParticleManager.PlayTornado();
 

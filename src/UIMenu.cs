@@ -405,7 +405,7 @@ public class UIMenu : MonoBehaviour
                 // faded out again.
                 ShowBg(null, () =>
                 {
-                    UICanvas.Instance.SetCanvasRenderMode(CanvasRenderCamera.ModelCamera, uiAchievement.modelCamera);
+                    UICanvas.Instance.SetCanvasRenderMode(2, uiAchievement.modelCamera);
                 });
                 break;
             case "GameSettingBtn":

@@ -152,7 +152,7 @@ public class UITipCtrl : MonoBehaviour
         {
             // Camera render mode lets the spinning 3D model draw with the UI. CloseBtn switches
             // back only when a model exists.
-            UICanvas.Instance.SetCanvasRenderMode(RenderMode.ScreenSpaceCamera, modelCamera);
+            UICanvas.Instance.SetCanvasRenderMode(2, modelCamera);
 
             achiePic.gameObject.SetActive(false);
 
@@ -180,7 +180,7 @@ public class UITipCtrl : MonoBehaviour
             case "CloseBtn":
                 if (achieModelGo)
                 {
-                    UICanvas.Instance.SetCanvasRenderMode(RenderMode.ScreenSpaceOverlay);
+                    UICanvas.Instance.SetCanvasRenderMode(1);
                     DestroyImmediate(achieModelGo);
                     achieModelGo = null;
                 }

@@ -1,6 +1,5 @@
 using LitJson;
 using System;
-using System.Runtime.Remoting.Messaging;
 using UnityEngine;
 using UnityEngine.UI;
 

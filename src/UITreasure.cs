@@ -63,7 +63,7 @@ public class UITreasure : MonoBehaviour
         GameManager.Instance.PauseGame();
 
         // Pause and camera mode stay in force until Close restores overlay mode.
-        UICanvas.Instance.SetCanvasRenderMode(RenderMode.ScreenSpaceCamera, modelCamera);
+        UICanvas.Instance.SetCanvasRenderMode(2, modelCamera);
 
         CreateTreasurePop();
         CreateTreasureFaith();
@@ -326,7 +326,7 @@ public class UITreasure : MonoBehaviour
 
     void Close()
     {
-        UICanvas.Instance.SetCanvasRenderMode(RenderMode.ScreenSpaceOverlay);
+        UICanvas.Instance.SetCanvasRenderMode(1);
         uiMain.SetBodysActive(true);
         GameManager.Instance.PlayGame();
 

@@ -323,7 +323,7 @@ public class UITutorial : MonoBehaviour
                 Close();
                 break;
             case "FoodBtn":
-                uiMain.OnBuildTouch(BuildType.Food);
+                uiMain.OnBuildTouch((int)BuildType.Food);
 
                 Close();
                 break;

@@ -1,9 +1,9 @@
 using System;
-using System.Diagnostics;
+using Stopwatch = System.Diagnostics.Stopwatch;
 using UnityEngine;
 using UnityEngine.Events;
 
-public class Utility {
+public static class Utility {
     /// <summary>
     /// Epoch taken in local time, so GetNowTime counts from local midnight of 1970-01-01, not UTC.
     /// </summary>
@@ -139,7 +139,7 @@ public class Utility {
     }
 
     //首字母大写
-    public static string ToUpper0(string s) {
+    public static string ToUpper0(this string s) {
         // An empty string throws here, because s[0] is read before any length check.
         if (s.Length == 1)
             return s[0].ToString().ToUpper();
@@ -181,7 +181,7 @@ public class Utility {
     }
 
     // 单独设置Color的A值
-    public static Color SetColorA(Color color, float a) {
+    public static Color SetColorA(this Color color, float a) {
         color.a = a;
         return color;
     }

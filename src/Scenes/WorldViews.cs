@@ -1,0 +1,88 @@
+// Views of the world: scenes Load and Game, and the manager prefabs under Prefabs/Manager/ that
+// GameManager loads (Config.audiosPath, prefabsPath, spritesPath, materalsPath).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class WorldViews
+{
+    public static void Register()
+    {
+        Engine.RegisterScene("Load", LoadScene.Build);
+        Engine.RegisterScene("Game", GameScene.Build);
+        Engine.RegisterPrefab(Config.audiosPath, ManagerViews.AudioManagerPrefab);
+        Engine.RegisterPrefab(Config.prefabsPath, ManagerViews.PrefabManagerPrefab);
+        Engine.RegisterPrefab(Config.spritesPath, ManagerViews.SpriteManagerPrefab);
+        Engine.RegisterPrefab(Config.materalsPath, ManagerViews.MateralManagerPrefab);
+    }
+
+    /// <summary>
+    /// A UI object (with a RectTransform) under parent.
+    /// </summary>
+    public static GameObject UI(GameObject parent, string name)
+    {
+        GameObject go = Views.Child(parent, name);
+        if (go.GetComponent<RectTransform>() == null)
+        {
+            go.AddComponent<RectTransform>();
+        }
+        return go;
+    }
+
+    public static T UI<T>(GameObject parent, string name) where T : Component
+    {
+        return UI(parent, name).AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A root screen-space canvas laid out at 1920x1080.
+    /// </summary>
+    public static GameObject RootCanvas(string name)
+    {
+        GameObject go = UI(null, name);
+        go.AddComponent<Canvas>();
+        CanvasScaler scaler = go.AddComponent<CanvasScaler>();
+        scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
+        scaler.referenceResolution = new Vector2(Config.width, Config.height);
+        scaler.matchWidthOrHeight = 1;
+        return go;
+    }
+
+    /// <summary>
+    /// Stretches a UI object over its parent's rectangle.
+    /// </summary>
+    public static RectTransform Stretch(GameObject go)
+    {
+        RectTransform rt = go.GetComponent<RectTransform>();
+        rt.anchorMin = Vector2.zero;
+        rt.anchorMax = Vector2.one;
+        rt.sizeDelta = Vector2.zero;
+        rt.anchoredPosition = Vector2.zero;
+        return rt;
+    }
+
+    /// <summary>
+    /// An Animator whose states are the given clips; the first is the default state.
+    /// </summary>
+    public static Animator AddAnimator(GameObject go, string name, params AnimationClip[] clips)
+    {
+        Animator animator = go.AddComponent<Animator>();
+        animator.runtimeAnimatorController = new RuntimeAnimatorController(name, clips);
+        return animator;
+    }
+
+    /// <summary>
+    /// count children named prefix + i on a circle of radius in the XZ plane, starting on +X.
+    /// </summary>
+    public static Transform[] Ring(GameObject parent, string prefix, int count, float radius, float y = 0f)
+    {
+        Transform[] list = new Transform[count];
+        for (int i = 0; i < count; i++)
+        {
+            float angle = i * 2f * Mathf.PI / count;
+            GameObject go = Views.Child(parent, prefix + i);
+            go.transform.localPosition = new Vector3(radius * Mathf.Cos(angle), y, radius * Mathf.Sin(angle));
+            list[i] = go.transform;
+        }
+        return list;
+    }
+}
