@@ -89,8 +89,17 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
     }
 
+    // The Animator's Update Mode, set in a scene: UnscaledTime plays on while timeScale is 0.
+    public enum AnimatorUpdateMode
+    {
+        Normal,
+        UnscaledTime
+    }
+
     public class Animator : Behaviour, IFrameWork
     {
+        public AnimatorUpdateMode updateMode;
+
         public RuntimeAnimatorController runtimeAnimatorController;
 
         AnimationClip current;
@@ -205,7 +214,7 @@ namespace UnityEngine
                 return;
             }
             float from = lastEventTime;
-            stateTime += Time.deltaTime;
+            stateTime += updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
             float to = stateTime;
             lastEventTime = to;
             AnimationClip clip = current;
