@@ -1,6 +1,6 @@
 // View of scene Game: the camera and light, the world (FactoryManager, which GameManager finds by
-// name, and the treasure, threat, water and particle managers), the gesture panel and the End
-// screen. The canvas and the pooled objects come from their own views.
+// name, and the treasure, threat, water and particle managers) and the End screen. The canvas
+// (with the gesture panel, which UITutorial binds) and the pooled objects come from their own views.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -21,7 +21,6 @@ public static class GameScene
         AddWater(game);
         AddParticles(game);
 
-        AddGesture();
         AddEnd(game);
     }
 
@@ -79,10 +78,11 @@ public static class GameScene
         buildPos.build18TF = WorldViews.Ring(buildPos.gameObject, "Build18_", 8, 12f);
         buildPos.build22TF = WorldViews.Ring(buildPos.gameObject, "Build22_", 9, 14f);
 
-        // Couples' meeting places between the people (radius 2.5 to 4) and the buildings; a slot
-        // is taken while its object is active, so all start inactive.
+        // Couples' meeting places between the people (radius 2.5 to 4) and the buildings, one per
+        // couple of the at most 20 people shown; a slot is taken while its object is active, so
+        // all start inactive.
         HumenPos humenPos = Views.Child<HumenPos>(factory, "HumenPos");
-        humenPos.humenPos = WorldViews.Ring(humenPos.gameObject, "Pos", 8, 6f);
+        humenPos.humenPos = WorldViews.Ring(humenPos.gameObject, "Pos", 10, 6f);
         foreach (Transform slot in humenPos.humenPos)
         {
             slot.gameObject.SetActive(false);
@@ -164,27 +164,6 @@ public static class GameScene
             list[i].gameObject.SetActive(false);
         }
         return list;
-    }
-
-    /// <summary>
-    /// A press on "GesturePanel" arms one stroke; its points count inside the panel, the middle
-    /// 1200x800 of the screen. The trail follows the stroke in the world.
-    /// </summary>
-    static void AddGesture()
-    {
-        GestureBehaviour gesture = Views.Child<GestureBehaviour>(null, "GestureBehaviour");
-        gesture.lineMaterial = new Material("GestureLine");
-        gesture.particle = Views.Child<ParticleSystem>(gesture.gameObject, "GestureParticle");
-        gesture.particle.gameObject.AddComponent<TrailRenderer>();
-        gesture.particle.gameObject.SetActive(false);
-
-        GameObject canvas = WorldViews.RootCanvas("GestureCanvas");
-        GameObject panel = WorldViews.UI(canvas, "GesturePanel");
-        RectTransform rect = panel.GetComponent<RectTransform>();
-        rect.sizeDelta = new Vector2(1200f, 800f);
-        rect.anchoredPosition = Vector2.zero;
-        panel.AddComponent<GestureRectPanel>().gestureBehaviour = gesture;
-        gesture.gestureLimitRectBounds = rect;
     }
 
     /// <summary>

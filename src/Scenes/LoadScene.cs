@@ -18,6 +18,9 @@ public static class LoadScene
         load.animator = WorldViews.AddAnimator(root, "Load",
             new AnimationClip("Loading", 1f, true),
             new AnimationClip("Loaded", 1f, new AnimationEvent { functionName = "OnCompleteAni", time = 1f }));
+        // The menu pauses the game (timeScale 0) as soon as the canvas is made, so the screen
+        // animates on unscaled time.
+        load.animator.updateMode = AnimatorUpdateMode.UnscaledTime;
 
         Image bg = WorldViews.UI<Image>(root, "Bg");
         WorldViews.Stretch(bg.gameObject);
