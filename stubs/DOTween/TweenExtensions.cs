@@ -61,7 +61,7 @@ namespace DG.Tweening
         // Stops the tween; with complete it first goes to its end and fires OnComplete.
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (!t.active)
+            if (t == null || !t.active)
             {
                 return;
             }
@@ -72,14 +72,25 @@ namespace DG.Tweening
             t.active = false;
         }
 
+        // On a null tween, as on a killed one, Pause and Play log and do nothing.
         public static T Pause<T>(this T t) where T : Tween
         {
+            if (t == null)
+            {
+                UnityEngine.Debug.LogWarning("DOTween: Pause on a null tween");
+                return t;
+            }
             t.isPlaying = false;
             return t;
         }
 
         public static T Play<T>(this T t) where T : Tween
         {
+            if (t == null)
+            {
+                UnityEngine.Debug.LogWarning("DOTween: Play on a null tween");
+                return t;
+            }
             t.isPlaying = true;
             return t;
         }
