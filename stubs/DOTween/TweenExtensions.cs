@@ -72,12 +72,11 @@ namespace DG.Tweening
             t.active = false;
         }
 
-        // On a null tween, as on a killed one, Pause and Play log and do nothing.
+        // On a null tween Pause and Play do nothing (DOTween logs it only above LogBehaviour.ErrorsOnly).
         public static T Pause<T>(this T t) where T : Tween
         {
             if (t == null)
             {
-                UnityEngine.Debug.LogWarning("DOTween: Pause on a null tween");
                 return t;
             }
             t.isPlaying = false;
@@ -88,7 +87,6 @@ namespace DG.Tweening
         {
             if (t == null)
             {
-                UnityEngine.Debug.LogWarning("DOTween: Play on a null tween");
                 return t;
             }
             t.isPlaying = true;
