@@ -202,7 +202,10 @@ public class AudioManager : MonoBehaviour {
 
     public AudioManager PlayBad(int type)
     {
-        mBGMManager.PlayBad(type);
+        if (IsPlayMusic())
+        {
+            mBGMManager.PlayBad(type);
+        }
         return this;
     }
 

@@ -37,12 +37,12 @@ public class BGMSource : MonoBehaviour
     float endtime;
     float time;
     /// <summary>
-    /// Starts a base track and schedules the next piece; a null clip leaves all state untouched.
-    /// The first two characters of the clip name pick the bound source.
+    /// Starts a base track and schedules the next piece; a null clip, or music switched off, leaves
+    /// all state untouched. The first two characters of the clip name pick the bound source.
     /// </summary>
     public void SetClip(AudioClip clip, string nextClip = null)
     {
-        if (clip == null)
+        if (clip == null || !AudioManager.Instance.IsPlayMusic())
         {
             return;
         }
@@ -70,15 +70,15 @@ public class BGMSource : MonoBehaviour
         // swaps the clip without starting anything.
         if(bgmManager.curLevel == 1)
         {
-            PlayLevel1();
+            bgmManager.PlayLevel1();
         }
         else if(bgmManager.curLevel == 2)
         {
-            PlayLevel2();
+            bgmManager.PlayLevel2();
         }
         else if (bgmManager.curLevel == 3)
         {
-            PlayLevel3();
+            bgmManager.PlayLevel3();
         }
     }
     public void SetBadClip(BGMSource source, AudioClip clip)

@@ -351,12 +351,14 @@ public class BuildMap
             this.lowBuildList.Remove(build);
 
             UpdateBuildNumMap(build, -1);
+            OnRemoveBuild(build);
         }
         else if (this.buildDic.ContainsKey(key))
         {
             this.buildDic.Remove(key);
 
             UpdateBuildNumMap(build, -1);
+            OnRemoveBuild(build);
         }
     }
 
@@ -588,13 +590,13 @@ public class BuildMap
                     lowBuildRemoveNum_1 += 1;
                     break;
                 case (int)BuildType.Food:
-                    lowBuildRemoveNum_4 += 1;
+                    lowBuildRemoveNum_2 += 1;
                     break;
                 case (int)BuildType.War:
                     lowBuildRemoveNum_3 += 1;
                     break;
                 case (int)BuildType.Medical:
-                    lowBuildRemoveNum_2 += 1;
+                    lowBuildRemoveNum_4 += 1;
                     break;
                 case (int)BuildType.Culture:
                     lowBuildRemoveNum_5 += 1;
@@ -871,7 +873,7 @@ public class EndingInfo
         isFinancialCrisis = false;
 
         // In the editor two flags start as true. This also disables TriggerGeneticVirus and
-        // TriggerSuperHurricane, whose checks bail out when isGeneticVirus is set.
+        // TriggerSuperHurricane, whose checks bail out when their flag is set.
         if(Utility.IsEditor() != false)
         {
             this.isGeneticVirus = true;
@@ -1389,7 +1391,7 @@ public class EndingInfo
     }
 
     /// <summary>
-    /// The hurricane ending is skipped when GeneticVirus is unlocked, including in the editor,
+    /// The hurricane ending is skipped when NewHuman is unlocked, including in the editor,
     /// where that flag starts true.
     /// </summary>
     private void TriggerSuperHurricane()
@@ -1399,7 +1401,7 @@ public class EndingInfo
             return;
         }
 
-        if (this.isGeneticVirus != false)
+        if (this.isNewHuman != false)
         {
             return;
         }

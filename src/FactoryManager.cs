@@ -46,6 +46,7 @@ public class FactoryManager : MonoBehaviour {
         // fresh game as well.
         NotiCenter.AddEventListener(NCEvent.GameTimesChangeEvent, OnGameTimesChangeEvent);
         NotiCenter.AddEventListener(NCEvent.BuildChangeEvent, OnBuildChangeEvent);
+        NotiCenter.AddEventListener(NCEvent.BuildRemoveEvent, OnBuildRemoveEvent);
 
         // A new game builds nothing here; the caller is expected to use Init and InitBuildGo
         // instead.
@@ -53,6 +54,7 @@ public class FactoryManager : MonoBehaviour {
             return;
         }
         InitFireGo();
+        InitFaithGo();
         InitHumenAndBuild();
     }
     private void InitHumenAndBuild() {
@@ -94,6 +96,7 @@ public class FactoryManager : MonoBehaviour {
     // 初始化建筑
     public FactoryManager Init() {
         InitFireGo();
+        InitFaithGo();
         humenFactory.Init();
         return this;
     }
@@ -336,6 +339,12 @@ public class FactoryManager : MonoBehaviour {
             }
         }
     }
+    private void OnBuildRemoveEvent(JsonData data) {
+        Build build = HasBuildById((int)data["type"], (int)data["id"]);
+        if (build != null) {
+            RevemoBuild(data, build);
+        }
+    }
     private FactoryManager AddBuild(JsonData data) {
         int state = (int)data["state"];
         int sysId = (int)data["sysId"];
@@ -395,6 +404,7 @@ public class FactoryManager : MonoBehaviour {
         int sysId = (int)data["sysId"];
         int type = (int)data["type"];
         mBuildMap[type].Remove(build);
+        UserData.buildMap.buildDataList.Remove(build.data);
         build.OnRemove();
         PoolerManager.Instance.PutPoolObj(mBuildPoolName, build.gameObject);
         return this;
@@ -407,6 +417,9 @@ public class FactoryManager : MonoBehaviour {
         humenFactory.OnRecycle();
         if (mFire) {
             mFire.OnRemove();
+        }
+        if (mFaith) {
+            mFaith.OnRemove();
         }
         if (mBuilds) {
             for (int i = 0; i < mBuilds.transform.childCount; i++) {

@@ -1168,7 +1168,8 @@ public class Humen : MonoBehaviour
             {
                 if (negatives[i].gameObject.activeInHierarchy)
                 {
-                    float negRatio = UserData.skillMap.GetSkillNegativeRatio(((Negative)type).ToString());
+                    // Love, Ray and Gold, the types that reach here, are named as their skills.
+                    float negRatio = UserData.skillMap.GetSkillNegativeRatio(((NegType)type).ToString().ToLower());
                     // The offset runs from 1 at ratio 0 to 0.5 at ratio 1; for example, 0.4 gives
                     // 0.8.
                     float x = 1f - (negRatio / 2f);

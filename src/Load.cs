@@ -64,6 +64,7 @@ public class Load : MonoBehaviour {
     void AddRes() {
 
         string faithPool = Faith.faithPoolName;
+        PoolerManager.Instance.CreatePool(faithPool, PrefabManager.Instance.GetPrefab(faithPool));
         string firePrefab = SysData.GetFireConfigByTimes().prefabName;
         PoolerManager.Instance.CreatePool(firePrefab, PrefabManager.Instance.GetPrefab(firePrefab));
 

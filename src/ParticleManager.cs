@@ -214,7 +214,7 @@ public class ParticleManager : MonoBehaviour {
         {
             if (psrayIEArray[i] != null)
             {
-                StopCoroutine(psrayIEArray[i]);
+                GameManager.Instance.StopCoroutine(psrayIEArray[i]);
             }
         }
     }

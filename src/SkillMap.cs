@@ -910,10 +910,10 @@ public class SkillMap
 
     void OnInfestationEvent()
     {
-        // Only ticks where the food exponent is above 75 are counted. The sixth counted tick
+        // Only ticks where the food exponent is above 0.75 are counted. The sixth counted tick
         // starts the infestation.
         float MedicalExponent = UserData.gameInfo.GetFoodExponent(true);
-        if (MedicalExponent > 75f)
+        if (MedicalExponent > 0.75f)
         {
             infestationNum++;
         }

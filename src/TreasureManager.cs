@@ -96,7 +96,7 @@ public class TreasureManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns every chest to the pool but does not clear treasureGoList.
+    /// Returns every chest to the pool and clears treasureGoList.
     /// </summary>
     public void _RemoveAll()
     {
@@ -105,6 +105,7 @@ public class TreasureManager : MonoBehaviour
         {
             PoolerManager.Instance.PutPoolObj(TreasurePoolName, treasureGoList[i]);
         }
+        treasureGoList.Clear();
     }
 
     public static void RemoveAll()

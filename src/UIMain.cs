@@ -627,13 +627,12 @@ public class UIMain : MonoBehaviour
     public void ShowHighSelectSign(BuildType type) {
 
         int index = (int)type;
-        if (index >= signRTs.Length) {
+        if (index > signRTs.Length) {
             return ;
         }
 
-        // Parents to signRTs[index-1] while the guard checks index against signRTs.Length, so a
-        // type with value 0 would index -1 and throw. Case labels 1 to 7 pick the sprite; any
-        // other index keeps the previous sprite.
+        // Parents to signRTs[index-1], so a type with value 0 would index -1 and throw. Case
+        // labels 1 to 7 pick the sprite; any other index keeps the previous sprite.
         highSelectSign.transform.SetParent(signRTs[index-1]);
         switch (index)
         {
