@@ -223,8 +223,9 @@ namespace UnityEngine
             {
                 if (clip.isLooping && len > 0f)
                 {
-                    // Every cycle passed in this frame.
-                    for (float k = (float)Math.Floor(from / len); k * len + e.time <= to; k++)
+                    // Every cycle passed in this frame (none before the first: an event at the
+                    // clip's end fires when a cycle ends, not when the state is entered).
+                    for (float k = Math.Max(0f, (float)Math.Floor(from / len)); k * len + e.time <= to; k++)
                     {
                         float at = k * len + e.time;
                         if (at > from && at <= to)

@@ -132,17 +132,37 @@ namespace UnityEngine
             return transform.GetComponentsInChildren<T>(includeInactive);
         }
 
-        // Finds an active object by name.
+        // Finds an active object by name. A name with '/' is a path: "Arm/Hand" is a Hand whose
+        // parent is Arm, "/Monster/Arm/Hand" one whose path starts at the root Monster.
         public static GameObject Find(string name)
         {
+            string[] path = name.Split('/');
             foreach (GameObject go in Engine.LiveObjects())
             {
-                if (go.name == name && go.activeInHierarchy)
+                if (go.name == path[path.Length - 1] && go.activeInHierarchy && EndsWithPath(go.transform, path))
                 {
                     return go;
                 }
             }
             return null;
+        }
+
+        static bool EndsWithPath(Transform t, string[] path)
+        {
+            for (int i = path.Length - 1; i >= 0; i--)
+            {
+                if (i == 0 && path[0].Length == 0)
+                {
+                    // A leading '/': the path began at a root.
+                    return t == null;
+                }
+                if (t == null || t.name != path[i])
+                {
+                    return false;
+                }
+                t = t.parent;
+            }
+            return true;
         }
 
         internal override void DoDestroy()

@@ -9,6 +9,12 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
+        // Restarts the sequence from the seed.
+        public static void InitState(int seed)
+        {
+            rng = new System.Random(seed);
+        }
+
         // min inclusive, max exclusive.
         public static int Range(int min, int max)
         {
