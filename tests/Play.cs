@@ -14,6 +14,12 @@ public static class Play
     public static void NewPrefs()
     {
         Engine.prefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+        // As at a program start the player data begins fresh: with no save to load,
+        // UserData.LoadGameData leaves the last test's game (and its threats) in place.
+        foreach (System.Reflection.FieldInfo field in typeof(UserData).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+        {
+            field.SetValue(null, Activator.CreateInstance(field.FieldType));
+        }
     }
 
     /// <summary>

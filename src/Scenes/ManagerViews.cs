@@ -70,8 +70,10 @@ public static class ManagerViews
         {
             foreach (string piece in new string[] { "A", "B", "C" })
             {
-                // A and B hand over at 32 s, C at 12 s (BGMSource.SetEvent).
-                float length = piece == "C" ? 16f : 40f;
+                // A and B hand over at 32 s, C at 12 s (BGMSource.SetEvent); B calls C in 4 s
+                // early, at 28 s, so C hands over 40 s after B began: B's tail must end before
+                // that or no source is free for the next piece.
+                float length = piece == "C" ? 16f : 36f;
                 string name = era + piece + "1";
                 clips.Add(new AudioClip(name, length));
                 levelClips.Add(new AudioClip(name + "L2", length));
