@@ -179,29 +179,29 @@ public static class GameScene
         end.canvas = canvas;
 
         end.ends = new GameObject[8];
-        GameObject ends = WorldViews.UI(canvas, "Ends");
+        GameObject ends = CanvasViews.UI(canvas, "Ends");
         foreach (int id in new int[] { 1, 2, 3, 4, 7 })
         {
-            end.ends[id] = WorldViews.UI<Image>(ends, "End" + id).gameObject;
+            end.ends[id] = CanvasViews.UI<Image>(ends, "End" + id).gameObject;
             end.ends[id].SetActive(false);
         }
 
-        Button click = WorldViews.UI<Button>(canvas, "ClickBtn");
-        WorldViews.Stretch(click.gameObject);
+        Button click = CanvasViews.UI<Button>(canvas, "ClickBtn");
+        CanvasViews.Stretch(click.gameObject);
         end.cliclBtnImg = click.gameObject.AddComponent<Image>();
         end.btns = new Button[] { click };
 
-        GameObject layout = WorldViews.UI(canvas, "TextLayout");
+        GameObject layout = CanvasViews.UI(canvas, "TextLayout");
         end.textLayout = layout.transform;
         // The endings' texts have three lines (Localization endDescript).
         end.descripts = new Text[4];
         for (int i = 0; i < end.descripts.Length; i++)
         {
-            end.descripts[i] = WorldViews.UI<Text>(layout, "Descript" + (i + 1));
+            end.descripts[i] = CanvasViews.UI<Text>(layout, "Descript" + (i + 1));
         }
-        end.textDay = WorldViews.UI<Text>(layout, "TextDay");
-        end.textEnd = WorldViews.UI<Text>(layout, "TextEnd");
-        end.tipText = WorldViews.UI<Text>(canvas, "TipText");
+        end.textDay = CanvasViews.UI<Text>(layout, "TextDay");
+        end.textEnd = CanvasViews.UI<Text>(layout, "TextEnd");
+        end.tipText = CanvasViews.UI<Text>(canvas, "TipText");
         canvas.SetActive(false);
     }
 }

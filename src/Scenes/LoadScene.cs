@@ -22,12 +22,12 @@ public static class LoadScene
         // animates on unscaled time.
         load.animator.updateMode = AnimatorUpdateMode.UnscaledTime;
 
-        Image bg = WorldViews.UI<Image>(root, "Bg");
-        WorldViews.Stretch(bg.gameObject);
-        Image logo = WorldViews.UI<Image>(root, "Logo");
-        Image loadBar = WorldViews.UI<Image>(root, "LoadBar");
-        load.loadBarFore = WorldViews.UI<Image>(loadBar.gameObject, "LoadBarFore");
+        Image bg = CanvasViews.UI<Image>(root, "Bg");
+        CanvasViews.Stretch(bg.gameObject);
+        Image logo = CanvasViews.UI<Image>(root, "Logo");
+        Image loadBar = CanvasViews.UI<Image>(root, "LoadBar");
+        load.loadBarFore = CanvasViews.UI<Image>(loadBar.gameObject, "LoadBarFore");
         load.images = new Image[] { bg, logo, loadBar, load.loadBarFore };
-        load.tip = WorldViews.UI<Text>(root, "Tip");
+        load.tip = CanvasViews.UI<Text>(root, "Tip");
     }
 }

@@ -16,48 +16,17 @@ public static class WorldViews
     }
 
     /// <summary>
-    /// A UI object (with a RectTransform) under parent.
-    /// </summary>
-    public static GameObject UI(GameObject parent, string name)
-    {
-        GameObject go = Views.Child(parent, name);
-        if (go.GetComponent<RectTransform>() == null)
-        {
-            go.AddComponent<RectTransform>();
-        }
-        return go;
-    }
-
-    public static T UI<T>(GameObject parent, string name) where T : Component
-    {
-        return UI(parent, name).AddComponent<T>();
-    }
-
-    /// <summary>
     /// A root screen-space canvas laid out at 1920x1080.
     /// </summary>
     public static GameObject RootCanvas(string name)
     {
-        GameObject go = UI(null, name);
+        GameObject go = CanvasViews.UI(null, name);
         go.AddComponent<Canvas>();
         CanvasScaler scaler = go.AddComponent<CanvasScaler>();
         scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
         scaler.referenceResolution = new Vector2(Config.width, Config.height);
         scaler.matchWidthOrHeight = 1;
         return go;
-    }
-
-    /// <summary>
-    /// Stretches a UI object over its parent's rectangle.
-    /// </summary>
-    public static RectTransform Stretch(GameObject go)
-    {
-        RectTransform rt = go.GetComponent<RectTransform>();
-        rt.anchorMin = Vector2.zero;
-        rt.anchorMax = Vector2.one;
-        rt.sizeDelta = Vector2.zero;
-        rt.anchoredPosition = Vector2.zero;
-        return rt;
     }
 
     /// <summary>
