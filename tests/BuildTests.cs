@@ -6,6 +6,7 @@ using HighlightingSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Strokes;
 
 /// <summary>
 /// J9 buildings and J10 balance gauges, played from scene Load with the player's commands. Each
@@ -14,8 +15,6 @@ using Xunit;
 /// </summary>
 public class BuildTests
 {
-    const string Love = "960,625 972,659 998,686 1031,701 1068,700 1102,685 1127,658 1139,624 1136,587 1120,554 1096,525 1069,500 1041,476 1013,451 987,425 966,395 933,425 907,451 879,476 851,500 824,525 800,554 784,587 781,624 793,658 818,685 852,700 889,701 922,686 948,659 960,625";
-    const string Rain = "870,720 899,708 928,697 957,685 986,674 1015,662 1044,650 1027,639 998,627 969,615 940,604 911,592 882,581 887,569 916,557 945,546 975,534 1004,523 1033,511 1038,499 1009,488 980,476 951,465 922,453 893,441 876,430 905,418 934,406 963,395 992,383 1021,372 1050,360";
 
     // UIBalance's three colours: green inside 0.4..0.6, orange from 0.2 and up to 0.8, red outside.
     static readonly Color Green = new Color(90 / 255.0f, 179 / 255.0f, 0, 1);

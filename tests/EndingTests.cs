@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 static class Session
 {
-    public const string Love = "draw GestureRectPanel 960,625 972,659 998,686 1031,701 1068,700 1102,685 1127,658 1139,624 1136,587 1120,554 1096,525 1069,500 1041,476 1013,451 987,425 966,395 933,425 907,451 879,476 851,500 824,525 800,554 784,587 781,624 793,658 818,685 852,700 889,701 922,686 948,659 960,625";
+    public const string Love = "draw GestureRectPanel " + Strokes.Love;
 
     // Menu to the opening story, whose lines have faded in, clicked for the first faith.
     public static readonly string[] NewGame = { "wait 6", "click NewGameBtn", "wait 1", "click EnterBtn", "wait 6", "click UINewbie", "wait 4" };

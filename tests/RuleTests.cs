@@ -256,7 +256,7 @@ public class RuleTests
         GestureLibrary library = Boot.Start().LoadGestureLibrary().gestureLibrary;
         // The heart of notes/strokes.md and a scribble, in screen points, y negated as
         // GestureBehaviour passes them.
-        List<Vector2> heart = Stroke("960,625 972,659 998,686 1031,701 1068,700 1102,685 1127,658 1139,624 1136,587 1120,554 1096,525 1069,500 1041,476 1013,451 987,425 966,395 933,425 907,451 879,476 851,500 824,525 800,554 784,587 781,624 793,658 818,685 852,700 889,701 922,686 948,659 960,625");
+        List<Vector2> heart = Stroke(Strokes.Love);
         List<Vector2> scribble = Stroke("900,500 1050,640 820,700 1100,420 860,380 990,700 1120,560 800,450 1000,380 940,650");
         foreach (bool useProtractor in new[] { false, true })
         {
