@@ -72,11 +72,6 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
 
         public float length { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            return stateName == name;
-        }
     }
 
     public struct AnimatorClipInfo

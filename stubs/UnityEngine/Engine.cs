@@ -167,16 +167,6 @@ namespace UnityEngine
             Pointer(go, ExecuteEvents.pointerClickHandler);
         }
 
-        public static void PointerEnter(GameObject go)
-        {
-            Pointer(go, ExecuteEvents.pointerEnterHandler);
-        }
-
-        public static void PointerExit(GameObject go)
-        {
-            Pointer(go, ExecuteEvents.pointerExitHandler);
-        }
-
         static Vector2 pressPosition;
 
         static void Pointer<T>(GameObject go, ExecuteEvents.EventFunction<T> handler) where T : IEventSystemHandler
