@@ -94,6 +94,7 @@ public class UIMain : MonoBehaviour
         populationText.text = UserData.gameInfo.populationNum.ToString();
         faithFore.fillAmount = UserData.signInfo.GetFaithPer();
         faithNumText.text = UserData.gameInfo.faithNum.ToString();
+        uiNewSign.LoadConfig();
     }
 
     public void OnStart() {

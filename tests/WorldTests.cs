@@ -197,6 +197,8 @@ public class WorldTests
     public void J18_StopSavesGoOnResumesAndASecondStartContinues()
     {
         StartQuietGame();
+        // The love sign's popup lands in its slot.
+        Engine.PointerClick(GameObject.Find("OKBtn"));
         // A finished food building, as the building jobs (J9) make one.
         UserData.buildMap.AddBuild(SysData.GetBuildConfigByGameTimesAndType(1, (int)BuildType.Food));
         Frames(20f);
@@ -206,6 +208,7 @@ public class WorldTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(GameObject.Find("GoOnBtn").GetComponent<Button>().interactable);
         Assert.Equal(saved, PlayerPrefs.GetFloat("curGameTime"), 2);
+        Assert.True(UIMain.Instance.signRTs[0].gameObject.activeSelf);
 
         Engine.PointerClick(GameObject.Find("GoOnBtn"));
         Frames(3f);
@@ -229,6 +232,10 @@ public class WorldTests
         Build build = BuildOf((int)BuildType.Food);
         Assert.NotNull(build);
         Assert.Equal(SysData.GetBuildConfigByGameTimesAndType(1, (int)BuildType.Food).id, build.data.sysId);
+        // The sign slots come back up to the saved faith code (day 1: the love sign only).
+        Assert.Equal(1, UserData.signInfo.GetCurFaithCode());
+        Assert.True(UIMain.Instance.signRTs[0].gameObject.activeSelf);
+        Assert.False(UIMain.Instance.signRTs[1].gameObject.activeSelf);
     }
 
     /// <summary>
