@@ -255,6 +255,71 @@ public class DisasterTests
         string beasts = Screen().Split('\n').Last(t => t.StartsWith("野兽出没,损失人口:"));
         Assert.InRange(Number(beasts), 5, 10);
     }
+
+    [Fact]
+    public void J11_InfestationFromFoodAboveItsLimitThenDiseaseAndLocustsFromTheClockAndPollution()
+    {
+        Begin(7);
+        // Loves for people; from day 6 (light open) rains for food, until the food index passes
+        // 0.75 and the checks start: six 10 s checks above 0.75 bring the rats, with their tip
+        // and a medical index 10 to 30 lower.
+        for (int i = 0; i < 3; i++)
+        {
+            Draw(Love);
+            Wait(3);
+        }
+        WaitUntil(() => UserData.signInfo.IsUnLockFaithByName("light"), 160);
+        for (int i = 0; i < 6 && !Skills.isUpdateInfestationTog; i++)
+        {
+            Draw(Rain);
+            Wait(8);
+        }
+        Assert.True(Skills.isUpdateInfestationTog && Game.GetFoodExponent(true) > 0.75f);
+        float light = Game.GetCurGameTime();
+        WaitUntil(() => Skills.isInInfestation, 75);
+        Assert.InRange(Game.GetCurGameTime() - light, 50f, 70f);
+        Assert.Contains("堆积如山的食物，豢养了大量的老鼠，增加了各种疾病的传染。", Screen());
+        Assert.InRange(Skills.redRandomMedNum, 10, 30);
+        Assert.Equal(Mathf.Clamp(Game.health - Game.populationNum + 50 - Skills.redRandomMedNum, 0, 100), Game.GetMedicalExponent(false));
+
+        // Medicine below 0.4 now: disease, whose countdown ends in its tip and starts again;
+        // light signs raise medicine to 0.4 and end it.
+        Assert.True(Skills.isShowNegDisease);
+        WaitUntil(() => Screen().Contains("疾病爆发,损失人口:"), 35);
+        Assert.True(Skills.isShowNegDisease);
+        DrawUntil(Strokes.Light, () => !Skills.isShowNegDisease);
+        Assert.True(Game.GetMedicalExponent(true) >= 0.4f);
+
+        // Locusts: first checked at game second 720 (the clock set as a saved game sets it, the
+        // eras passing frame by frame, with the people era 4 asks for), with food above 0.75
+        // (rains) and the environment below 0.25: a fifth to two fifths of the food lost.
+        Game.UpdatePopulationNum(System.Math.Max(0, 40 - Game.populationNum));
+        Game.SetCurGameTime(720);
+        WaitUntil(() => Game.gameTimes == 4 && Game.gameDays == 4, 5);
+        Assert.True(Game.isGaming);
+        for (int i = 0; i < 6 && Game.GetFoodExponent(true) <= 0.75f; i++)
+        {
+            Draw(Rain);
+            Wait(7);
+        }
+        Assert.True(Game.GetFoodExponent(true) > 0.75f);
+        // Pollution 30 past greening, applied as a building's effect is (every pollution building
+        // in the data adds more greening than pollution, so play never gets there).
+        int food = UserData.buildMap.GetBuildNumByType((int)BuildType.Food);
+        Game.pollution += Game.greening + 30;
+        NotiCenter.DispatchEvent(NCEvent.PollutionChangeEvent);
+        int lost = food - UserData.buildMap.GetBuildNumByType((int)BuildType.Food);
+        Assert.InRange(lost, System.Math.Max(1, food * 20 / 100), food * 40 / 100);
+        Assert.True(Shown("Locust"));
+        Wait(0.5f);
+        Assert.Contains("触发蝗虫灾害", Screen());
+        Assert.True(UserData.historyMap.GetHistoryInfoById(110).isUnLock);
+
+        // For 100 s no more locusts; the swarm leaves after its 10 s.
+        NotiCenter.DispatchEvent(NCEvent.PollutionChangeEvent);
+        Assert.Equal(food - lost, UserData.buildMap.GetBuildNumByType((int)BuildType.Food));
+        WaitUntil(() => !Shown("Locust"), 11);
+    }
     static List<Threat> Threats()
     {
         return UnityEngine.Object.FindObjectsOfType<Threat>().ToList();

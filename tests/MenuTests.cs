@@ -41,31 +41,14 @@ public class MenuTests
     }
 
     /// <summary>
-    /// One start of the program. The game's records are static and every test shares one process,
-    /// so they begin as a new process has them (before GameManager reads PlayerPrefs) and are left
-    /// so for the next test (a done achievement lengthens its skill in every later game).
+    /// One start of the program: the game's static state begins as a new process has it.
     /// </summary>
     static void Run(IEnumerable<string> script)
     {
-        NewUserData();
+        Play.FreshStatics();
         output = new StringWriter();
         mark = 0;
-        try
-        {
-            Player.Run("Load", new Script(script), output);
-        }
-        finally
-        {
-            NewUserData();
-        }
-    }
-
-    static void NewUserData()
-    {
-        foreach (FieldInfo field in typeof(UserData).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-        {
-            field.SetValue(null, Activator.CreateInstance(field.FieldType));
-        }
+        Player.Run("Load", new Script(script), output);
     }
 
     /// <summary>

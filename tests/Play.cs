@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -14,11 +16,36 @@ public static class Play
     public static void NewPrefs()
     {
         Engine.prefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
-        // As at a program start the player data begins fresh: with no save to load,
-        // UserData.LoadGameData leaves the last test's game (and its threats) in place.
-        foreach (System.Reflection.FieldInfo field in typeof(UserData).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+        FreshStatics();
+    }
+
+    /// <summary>
+    /// The game's static state as at a program start: every static field of the game's types back
+    /// to its initial value. Without it, with no save to load, UserData.LoadGameData would leave
+    /// the last test's game (and its threats) in place. The last test's objects go first, so that
+    /// their OnDisable and OnDestroy don't reach the fresh state.
+    /// </summary>
+    public static void FreshStatics()
+    {
+        Engine.Reset();
+        foreach (Type type in typeof(GameManager).Assembly.GetTypes())
         {
-            field.SetValue(null, Activator.CreateInstance(field.FieldType));
+            if (type.IsGenericTypeDefinition)
+                continue;
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            if (type.TypeInitializer != null)
+            {
+                // Reflection's Invoke skips a type initializer that has run; a call in IL runs it.
+                DynamicMethod init = new DynamicMethod("init", null, Type.EmptyTypes, type.Module, true);
+                ILGenerator il = init.GetILGenerator();
+                il.Emit(OpCodes.Call, type.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                ((Action)init.CreateDelegate(typeof(Action)))();
+            }
         }
     }
 

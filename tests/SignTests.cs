@@ -241,9 +241,6 @@ public class SignTests
             UIUsingSign button = bar.GetChild(0).GetComponent<UIUsingSign>();
             events.Add("use " + data["id"] + " button " + button.name + " " + button.signIcon.sprite.name);
         };
-        NotiCenter.AddEventListener(NCEvent.AddSignEvent, add, EventLv.Lv1);
-        NotiCenter.AddEventListener(NCEvent.UseSignEvent, use, EventLv.Lv1);
-        NotiCenter.AddEventListener(NCEvent.UndoSignEvent, undo, EventLv.Lv1);
         GameObject pool = null;
         try
         {
@@ -258,6 +255,10 @@ public class SignTests
 
         IEnumerable<string> Walk()
         {
+            // Heard from the game's start on (a test starts with fresh static state).
+            NotiCenter.AddEventListener(NCEvent.AddSignEvent, add, EventLv.Lv1);
+            NotiCenter.AddEventListener(NCEvent.UseSignEvent, use, EventLv.Lv1);
+            NotiCenter.AddEventListener(NCEvent.UndoSignEvent, undo, EventLv.Lv1);
             foreach (string s in NewGame())
                 yield return s;
             yield return Draw("love");
