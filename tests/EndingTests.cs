@@ -131,6 +131,13 @@ public class EndingTests
             Assert.Equal(1f, Time.timeScale);
             yield return "screen";
             Assert.Contains("UITipCtrl/VLayout/UITip(Clone)/MsgBg/MsgText: 看，他们相爱了", Session.Printed());
+            // A tap on a person's desire overlay shows its page as a tip, the game running on.
+            ((Humen)UnityEngine.Object.FindObjectOfType(typeof(Humen))).ShowNegative((int)NegType.Love);
+            yield return "click NegativeLove";
+            Assert.Equal(2, Session.Page());
+            Assert.Equal(1f, Time.timeScale);
+            yield return "click CloseBtn";
+            Assert.Equal(0, Session.Page());
             float loveTime = Time.time;
             bool resumedUnderPage = false;
 

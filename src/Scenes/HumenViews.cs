@@ -44,6 +44,8 @@ public static class HumenViews
             humen.negatives[i] = PoolViews.AddAnimator(negative, new AnimationClip("Take 001", 2f, true));
             // Its texture offset shows how far the negative has grown.
             humen.skinned[i] = PoolViews.AddMesh(negative);
+            // A tap shows its tutorial page as a tip: pages 2 to 6 follow the NegType order.
+            negative.AddComponent<NegativeEvent>().type = (TutorialTyep)(i + 2);
             negative.SetActive(false);
         }
         return root;
