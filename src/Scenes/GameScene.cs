@@ -49,7 +49,7 @@ public static class GameScene
         main.shockWave.enabled = false;
         main.earthMat = new Material("Earth");
         main.sceneLight = light;
-        main.animator = WorldViews.AddAnimator(camera.gameObject, "MainCamera",
+        main.animator = PoolViews.AddAnimator(camera.gameObject,
             new AnimationClip("隐藏Glow11", 1f),
             new AnimationClip("显示Glow11", 1f));
     }
@@ -131,7 +131,7 @@ public static class GameScene
         // The flood plays the take that matches the rain's duration; FloodManager drowns people
         // while it is shown.
         GameObject flood = Views.Child(go, "Flood");
-        particle.flood = WorldViews.AddAnimator(flood, "Flood",
+        particle.flood = PoolViews.AddAnimator(flood,
             new AnimationClip("Take30", 30f), new AnimationClip("Take25", 25f),
             new AnimationClip("Take20", 20f), new AnimationClip("Take15", 15f));
         flood.AddComponent<FloodManager>();
@@ -141,7 +141,7 @@ public static class GameScene
 
         // The tornado crosses the table over the wind's duration.
         GameObject tornado = Views.Child(go, "Tornado");
-        particle.tornado = WorldViews.AddAnimator(tornado, "Tornado", new AnimationClip("Take 001", 1f, true));
+        particle.tornado = PoolViews.AddAnimator(tornado, new AnimationClip("Take 001", 1f, true));
         tornado.AddComponent<WindAI>();
         particle.windDis = tornado.AddComponent<DisasterEffect>();
         particle.windDis.isWind = true;

@@ -15,7 +15,7 @@ public static class LoadScene
         GameObject root = WorldViews.RootCanvas("Load");
         Load load = root.AddComponent<Load>();
         // "Loaded" ends with the event that shows the menu and destroys the screen.
-        load.animator = WorldViews.AddAnimator(root, "Load",
+        load.animator = PoolViews.AddAnimator(root,
             new AnimationClip("Loading", 1f, true),
             new AnimationClip("Loaded", 1f, new AnimationEvent { functionName = "OnCompleteAni", time = 1f }));
         // The menu pauses the game (timeScale 0) as soon as the canvas is made, so the screen

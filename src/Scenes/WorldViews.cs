@@ -30,16 +30,6 @@ public static class WorldViews
     }
 
     /// <summary>
-    /// An Animator whose states are the given clips; the first is the default state.
-    /// </summary>
-    public static Animator AddAnimator(GameObject go, string name, params AnimationClip[] clips)
-    {
-        Animator animator = go.AddComponent<Animator>();
-        animator.runtimeAnimatorController = new RuntimeAnimatorController(name, clips);
-        return animator;
-    }
-
-    /// <summary>
     /// count children named prefix + i on a circle of radius in the XZ plane, starting on +X.
     /// </summary>
     public static Transform[] Ring(GameObject parent, string prefix, int count, float radius, float y = 0f)
