@@ -259,25 +259,7 @@ public class BuildTests
         global::Play.NewPrefs();
         UnityEngine.Random.InitState(9);
         output = new StringWriter();
-        Player.Run("Load", new ScriptReader(script), output);
-    }
-
-    /// <summary>
-    /// Hands the player one command a line; the script runs on between them.
-    /// </summary>
-    class ScriptReader : TextReader
-    {
-        IEnumerator<string> script;
-
-        public ScriptReader(IEnumerable<string> script)
-        {
-            this.script = script.GetEnumerator();
-        }
-
-        public override string ReadLine()
-        {
-            return script.MoveNext() ? script.Current : null;
-        }
+        Player.Run("Load", new Steps(script), output);
     }
 
     /// <summary>

@@ -30,26 +30,11 @@ static class Session
     static StringWriter output;
     static int mark;
 
-    class StepReader : TextReader
-    {
-        readonly IEnumerator<string> steps;
-
-        public StepReader(IEnumerable<string> steps)
-        {
-            this.steps = steps.GetEnumerator();
-        }
-
-        public override string ReadLine()
-        {
-            return steps.MoveNext() ? steps.Current : null;
-        }
-    }
-
     public static void Run(IEnumerable<string> steps)
     {
         output = new StringWriter();
         mark = 0;
-        Player.Run("Load", new StepReader(steps), output);
+        Player.Run("Load", new Steps(steps), output);
     }
 
     /// <summary>

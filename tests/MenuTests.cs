@@ -23,24 +23,6 @@ public class MenuTests
     static int mark;
 
     /// <summary>
-    /// Feeds the player's loop one command a line; the script asserts between its commands.
-    /// </summary>
-    class Script : TextReader
-    {
-        readonly IEnumerator<string> steps;
-
-        public Script(IEnumerable<string> steps)
-        {
-            this.steps = steps.GetEnumerator();
-        }
-
-        public override string ReadLine()
-        {
-            return steps.MoveNext() ? steps.Current : null;
-        }
-    }
-
-    /// <summary>
     /// One start of the program: the game's static state begins as a new process has it.
     /// </summary>
     static void Run(IEnumerable<string> script)
@@ -48,7 +30,7 @@ public class MenuTests
         Play.FreshStatics();
         output = new StringWriter();
         mark = 0;
-        Player.Run("Load", new Script(script), output);
+        Player.Run("Load", new Steps(script), output);
     }
 
     /// <summary>

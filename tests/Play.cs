@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -57,6 +58,25 @@ public static class Play
         StringWriter output = new StringWriter();
         Player.Run(firstScene, new StringReader(string.Join("\n", commands)), output);
         return output.ToString();
+    }
+}
+
+/// <summary>
+/// The player's input, one command a line from a script, so that a test can look at the game
+/// between its commands.
+/// </summary>
+public sealed class Steps : TextReader
+{
+    readonly IEnumerator<string> steps;
+
+    public Steps(IEnumerable<string> steps)
+    {
+        this.steps = steps.GetEnumerator();
+    }
+
+    public override string ReadLine()
+    {
+        return steps.MoveNext() ? steps.Current : null;
     }
 }
 

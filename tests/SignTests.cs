@@ -56,7 +56,7 @@ public class SignTests
         NotiCenter.AddEventListener(NCEvent.FaithChangeEvent, OnFaithChange, EventLv.Lv1);
         try
         {
-            Player.Run("Load", new Script(script), output);
+            Player.Run("Load", new Steps(script), output);
         }
         finally
         {
@@ -104,21 +104,6 @@ public class SignTests
     static bool Day(int era, int day)
     {
         return UserData.gameInfo.gameTimes > era || UserData.gameInfo.gameTimes == era && UserData.gameInfo.gameDays >= day;
-    }
-
-    sealed class Script : TextReader
-    {
-        readonly IEnumerator<string> steps;
-
-        public Script(IEnumerable<string> steps)
-        {
-            this.steps = steps.GetEnumerator();
-        }
-
-        public override string ReadLine()
-        {
-            return steps.MoveNext() ? steps.Current : null;
-        }
     }
 
     static readonly string[] signs = { "love", "rain", "ray", "light", "sound", "wind", "gold" };
