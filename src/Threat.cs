@@ -107,7 +107,7 @@ public class Threat : MonoBehaviour
         UpdateAni(TBehaviour.Stand);
         navMeshAgent.isStopped = false;
 
-        // Registered for saving; removed again when it kills or is killed by a click.
+        // Registered for saving; removed again when it kills or dies.
         UserData.gameInfo.threatDataList.Add(data);
     }
 
@@ -342,8 +342,8 @@ public class Threat : MonoBehaviour
     }
 
     /// <summary>
-    /// Releases the lock on a living target so another threat can take it, then sinks the model 1
-    /// unit over 2 s after a 5 s delay before recycling.
+    /// Releases the lock on a living target so another threat can take it and leaves the saved
+    /// list, then sinks the model 1 unit over 2 s after a 5 s delay before recycling.
     /// </summary>
     public void Die()
     {
@@ -351,6 +351,7 @@ public class Threat : MonoBehaviour
         {
             skillTarget.isLock = false;
         }
+        UserData.gameInfo.threatDataList.Remove(data);
         ParticleManager.ShowThreatRay(transform.position);
         navMeshAgent.isStopped = true;
         isDie = true;

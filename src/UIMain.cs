@@ -95,6 +95,9 @@ public class UIMain : MonoBehaviour
         faithFore.fillAmount = UserData.signInfo.GetFaithPer();
         faithNumText.text = UserData.gameInfo.faithNum.ToString();
         uiNewSign.LoadConfig();
+        // The era, target and day as FreshUI sets them, without the sign popup.
+        SetDaySprite();
+        SetTimesText();
     }
 
     public void OnStart() {
@@ -131,7 +134,10 @@ public class UIMain : MonoBehaviour
             uiNewSign.Show();
             MainCamera.LightTween();
         },0.01f);
-        
+        SetTimesText();
+    }
+
+    private void SetTimesText() {
         timesText.text = SysData.GetEraConfigById(UserData.gameInfo.gameTimes).name;
         // At era 5 the target text is hidden. Other eras index baseTargetPopNumList by gameTimes,
         // so that list must cover every other era shown.

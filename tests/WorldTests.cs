@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 public class WorldTests
 {
-    // The heart of notes/strokes.md: the love sign.
+    // The heart of Play.cs's Strokes: the love sign.
     const string Love = "draw GestureRectPanel " + Strokes.Love;
 
     // Menu → new world → story → its faith → the first-faith page, whose CloseBtn ends the story.
@@ -201,7 +201,10 @@ public class WorldTests
         Engine.PointerClick(GameObject.Find("OKBtn"));
         // A finished food building, as the building jobs (J9) make one.
         UserData.buildMap.AddBuild(SysData.GetBuildConfigByGameTimesAndType(1, (int)BuildType.Food));
-        Frames(20f);
+        // Past game second 100: the first wolves run to the fire and die there, leaving the saved list.
+        Frames(105f);
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Threat>());
+        Assert.Empty(UserData.gameInfo.threatDataList);
         float saved = UserData.gameInfo.GetCurGameTime();
         Engine.PointerClick(GameObject.Find("StopBtn"));
         Frames(2f);
@@ -218,24 +221,31 @@ public class WorldTests
         Frames(2f);
         float stopped = UserData.gameInfo.GetCurGameTime();
         int faith = UserData.gameInfo.faithNum + UserData.gameInfo.unbeliefFaithNum;
+        int code = UserData.signInfo.GetCurFaithCode();
         // Quit: the player saves PlayerPrefs as it ends.
         PlayerPrefs.Save();
 
-        // The program starts again on the same prefs file.
-        string menu = Run(Cmd("wait 6", "screen", "click GoOnBtn", "wait 2"));
-        Assert.Contains("GameTimes/DaysText: 第1天", menu);
+        // The program starts again on the same prefs file; the top bar shows the era at once.
+        string menu = Run(Cmd("wait 6", "screen", "click GoOnBtn", "wait 2", "screen"));
+        Assert.Contains("GameTimes/DaysText: 第4天", menu);
         Assert.Contains("GameTimes/PopNumsText: 10", menu);
+        Assert.Contains("Top/TimesText: " + SysData.GetEraConfigById(1).name, menu);
+        Assert.Contains("Top/TargetPopText: 目标12人", menu);
+        Assert.Equal("天数4", UIMain.Instance.dayBg.sprite.name);
         Assert.True(UserData.gameInfo.GetCurGameTime() > stopped);
         Assert.True(UserData.gameInfo.faithNum >= faith);
         Assert.StartsWith("火焰_1", FireModel());
-        Assert.Equal(7, PeopleOnTable().Count);
         Build build = BuildOf((int)BuildType.Food);
         Assert.NotNull(build);
         Assert.Equal(SysData.GetBuildConfigByGameTimesAndType(1, (int)BuildType.Food).id, build.data.sysId);
-        // The sign slots come back up to the saved faith code (day 1: the love sign only).
-        Assert.Equal(1, UserData.signInfo.GetCurFaithCode());
-        Assert.True(UIMain.Instance.signRTs[0].gameObject.activeSelf);
-        Assert.False(UIMain.Instance.signRTs[1].gameObject.activeSelf);
+        // The sign slots come back up to the saved faith code.
+        Assert.Equal(code, UserData.signInfo.GetCurFaithCode());
+        Assert.True(UIMain.Instance.signRTs[code - 1].gameObject.activeSelf);
+        Assert.False(UIMain.Instance.signRTs[code].gameObject.activeSelf);
+        // No dead wolf comes back to kill.
+        Frames(10f);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Threat>());
+        Assert.Equal(7, PeopleOnTable().Count);
     }
 
     /// <summary>
