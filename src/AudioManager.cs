@@ -170,7 +170,20 @@ public class AudioManager : MonoBehaviour {
     //恢复播放背景音乐
     public AudioManager UnPauseBGM()
     {
-        mBGMManager.UnPause();
+        // Switched off, the music stops; switched on after a stop, the current era's music
+        // starts again.
+        if (!IsPlayMusic())
+        {
+            mBGMManager.Stop();
+        }
+        else if (System.Array.TrueForAll(mBGMManager.bgmSource, s => s.audioSource.clip == null))
+        {
+            mBGMManager.Play();
+        }
+        else
+        {
+            mBGMManager.UnPause();
+        }
         return this;
     }
 
@@ -218,8 +231,8 @@ public class AudioManager : MonoBehaviour {
     //播放本原SE
     public AudioManager PlayDays()
     {
-        // Starting effects honours the saved effect choice, while pause, unpause and stop always
-        // pass through so sounds can still be halted.
+        // Starting and resuming effects honours the saved effect choice, while pause and stop
+        // always pass through so sounds can still be halted.
         if (IsPlaySE())
         {
             mSEManager.PlayDays();
@@ -237,7 +250,10 @@ public class AudioManager : MonoBehaviour {
 
     public AudioManager UnPauseDays()
     {
-        mSEManager.UnPauseDays();
+        if (IsPlaySE())
+        {
+            mSEManager.UnPauseDays();
+        }
         return this;
     }
 
@@ -291,7 +307,10 @@ public class AudioManager : MonoBehaviour {
 
     public AudioManager UnPausePhrase()
     {
-        mSEManager.UnPausePhrase();
+        if (IsPlaySE())
+        {
+            mSEManager.UnPausePhrase();
+        }
         return this;
     }
 

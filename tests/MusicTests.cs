@@ -136,7 +136,8 @@ public class MusicTests
     }
 
     // MusicBtn and SEBtn off: a whole game stays silent (pieces, layers, mood tracks, day sound,
-    // clicks); switched on again, the next game has its music and clicks.
+    // clicks). Switched on in the game's pause menu, GoOnBtn brings the era's music back; switched
+    // off there while a piece and the day sound play, they stay silent after GoOnBtn.
     [Fact]
     public void SwitchedOffMusicAndEffectsStaySilent()
     {
@@ -166,22 +167,37 @@ public class MusicTests
             }
             Assert.True(UserData.gameInfo.GetCurGameTime() > 100f);
 
+            foreach (string step in SwitchInPauseMenu())
+                yield return step;
+            Assert.True(AudioManager.Instance.IsPlayMusic() && AudioManager.Instance.IsPlaySE());
+            Assert.True(Bgm.bgmSource[0].IsPlaying());
+            Assert.Equal("1A1", Bgm.bgmSource[0].clipname);
+
+            for (int i = 0; i < 80 && !EffectPlaying("Days_1"); i++)
+                yield return "wait 0.5";
+            Assert.True(EffectPlaying("Days_1") && Bgm.bgmSource.Any(s => s.IsPlaying()));
+            foreach (string step in SwitchInPauseMenu())
+                yield return step;
+            for (int i = 0; i < 20; i++)
+            {
+                Assert.DoesNotContain(AllSources(), s => s.IsPlaying());
+                Assert.DoesNotContain(Effects(), c => c.audioSource.isPlaying);
+                yield return "wait 0.5";
+            }
+        }
+
+        IEnumerable<string> SwitchInPauseMenu()
+        {
             yield return "click StopBtn";
             yield return "wait 2";
             yield return "click GameSettingBtn";
             yield return "wait 2";
             yield return "click MusicBtn";
             yield return "click SEBtn";
-            Assert.True(AudioManager.Instance.IsPlayMusic() && AudioManager.Instance.IsPlaySE());
             yield return "click CloseBtn";
-            Assert.True(EffectPlaying("menuClick"));
             yield return "wait 2";
-            yield return "click NewGameBtn";
-            yield return "wait 1";
-            yield return "click EnterBtn";
-            yield return "wait 1";
-            Assert.True(Bgm.bgmSource[0].IsPlaying());
-            Assert.Equal("1A1", Bgm.bgmSource[0].clipname);
+            yield return "click GoOnBtn";
+            yield return "wait 2";
         }
     }
 }
