@@ -31,9 +31,18 @@ public class UIAchievement : MonoBehaviour
         // 隐藏的时候设置为overlay渲染模式
         UICanvas.Instance.SetCanvasRenderMode(1);
     }
+    /// <summary>
+    /// The done count, each cell's progress and the hide-done choice are fresh each time the
+    /// window opens; the cells are made at the first Start, which comes after this.
+    /// </summary>
     private void OnEnable()
     {
-
+        unLockNumText.text = UserData.achievementMap.GetAllDoneNum() + "/" + UserData.achievementMap.GetAllNum();
+        foreach (KeyValuePair<int, UIAchievementCell> item in uiMap)
+        {
+            item.Value.FreshDoneProgress();
+        }
+        SetShowOrHideDone();
     }
 
     void Start()
@@ -46,7 +55,6 @@ public class UIAchievement : MonoBehaviour
         selectImg.gameObject.SetActive(isHideDone);
         Instance = this;
         UITool.AddBtnsLisener(btns, OnBtnClick);
-        unLockNumText.text = UserData.achievementMap.GetAllDoneNum() + "/" + UserData.achievementMap.GetAllNum();
         Dictionary<string, SysAchievementConfig> achievementMap = SysData.GetAchievementMap();
         GameObject uiCell = PrefabManager.Instance.GetPrefab(achievementCell);
         foreach (KeyValuePair<string, SysAchievementConfig> item in achievementMap)

@@ -38,17 +38,23 @@ public class UIHistory : MonoBehaviour
     string historyCell = "UIHistoryCell";
     Dictionary<int, UIHistoryCell> cellDIc = new Dictionary<int, UIHistoryCell>();
 
-    void Start()
+    /// <summary>
+    /// The completion is fresh each time the window opens.
+    /// </summary>
+    void OnEnable()
     {
-        instance = this;
-        UITool.AddBtnsLisener(btns, OnBtnClick);
-
         // Integer counts are cast to float so the ratio is not truncated to 0; a zero total gives
         // NaN or infinity.
         float percent = (float)UserData.historyMap.GetAllUnLockNum() / (float)UserData.historyMap.GetAllNum();
         // Rounds up, so 1 of 30 unlocked (3.33%) shows as 4%.
         percent = Mathf.Ceil(percent * 100);
         unLockNumText.text = "完成度" + percent.ToString() + "%";
+    }
+
+    void Start()
+    {
+        instance = this;
+        UITool.AddBtnsLisener(btns, OnBtnClick);
 
         Dictionary<string, SysHistroyConfig> dataDic = SysData.GetHistoryMap();
         GameObject tempGo = PrefabManager.Instance.GetPrefab(historyCell);

@@ -164,6 +164,16 @@ public class MenuTests
             yield return "wait 2.5";
             Assert.False(TheMenu().achievementGo.activeSelf);
             Assert.True(MenuShown());
+
+            // New progress as the game reports it (a love night; two watchtowers of three): the
+            // window opened again shows the fresh count and bars.
+            UserData.achievementMap.OnSkillEventUpdateAchievementMap((int)SkillName.love);
+            UserData.achievementMap.ReplaceDoneNumById(1103, 2);
+            yield return "click MyAchievementBtn";
+            yield return "wait 2.5";
+            yield return "screen";
+            Assert.Contains(Menu + "UIAchievement/UnLockNumText: 1/22", Printed());
+            Assert.Equal(2f / 3, Cells().Single(c => c.nameText.text == "戍边：建筑").foreProgress.fillAmount, 3);
         }
     }
 
@@ -267,6 +277,13 @@ public class MenuTests
             yield return "wait 2.5";
             Assert.False(TheMenu().historyGo.activeSelf);
             Assert.True(MenuShown());
+
+            // A second entry unlocked: the window opened again shows the fresh completion.
+            Assert.True(UserData.historyMap.UnLockById(110));
+            yield return "click HistoryBtn";
+            yield return "wait 2.5";
+            yield return "screen";
+            Assert.Contains(Menu + "UIHistory/UnLockNumText: 完成度19%", Printed());
         }
     }
 
@@ -412,8 +429,8 @@ public class MenuTests
             yield return "click Level1Btn";
             Assert.Equal(1, bgm.curLevel);
 
-            // The slider holds half the offset.
-            GameObject.Find("OffsetTimeSlider").GetComponent<Slider>().value = 1.5f;
+            // The slider, dragged from its left end to 3/10 of its width, holds half the offset.
+            yield return "draw OffsetTimeSlider 710,440 800,445 860,440";
             yield return "screen";
             Assert.Contains("GameManager/UICanvas/UITest/View/TimeText: 3 s", Printed());
             Assert.Equal(3f, UserData.gameInfo.GetOffsetTime());

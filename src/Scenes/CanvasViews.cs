@@ -91,6 +91,8 @@ public static class CanvasViews
         test.offsetTimeSlider = UI<Slider>(test.view, "OffsetTimeSlider");
         test.offsetTimeSlider.minValue = 0f;
         test.offsetTimeSlider.maxValue = 5f;
+        // A press or drag sets the value from the pointer's place along the width.
+        Place(test.offsetTimeSlider, 0, -100, 500, 40);
         test.timeText = Label(test.view, "TimeText");
         calls.Add(test.offsetTimeSlider, test, "SetOffsetTime");
         test.view.SetActive(false);
