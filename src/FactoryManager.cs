@@ -386,8 +386,16 @@ public class FactoryManager : MonoBehaviour {
                 if (pTf.childCount < slotNum[i]) {
                     buildGo.transform.SetParent(pTf);
                     int placeType = slotNum[i];
-                    // After SetParent the build is the last child, so its slot is childCount - 1.
-                    int placeIndex = pTf.childCount - 1;
+                    // The lowest place of the ring that no other build holds (lost builds leave it).
+                    int placeIndex = 0;
+                    for (int j = 0; j < pTf.childCount; j++) {
+                        Build other = pTf.GetChild(j).GetComponent<Build>();
+                        if (other != build && other.data.placeIndex == placeIndex) {
+                            // Taken: the next place, checked against every build again.
+                            placeIndex++;
+                            j = -1;
+                        }
+                    }
                     build.data.placeType = placeType;
                     build.data.placeIndex = placeIndex;
                     buildGo.transform.localPosition = GetBuildPosByIndexAndType(placeIndex, placeType);

@@ -202,6 +202,30 @@ public class BuildTests
     }
 
     [Fact]
+    public void ABuildingPlacedAfterAFloodTakesAPlaceNoOtherHoldsOnItsRing()
+    {
+        Play(AfterAFlood());
+    }
+
+    IEnumerable<string> AfterAFlood()
+    {
+        foreach (string c in NewGame()) yield return c;
+        foreach (string c in Until(1, 2)) yield return c;
+        // Rains raise food plots on the first ring until the flood takes one; its rain raises another.
+        List<int> before = null;
+        while (!UserData.skillMap.IsRain())
+        {
+            before = new List<Build>(Ring(7).GetComponentsInChildren<Build>()).ConvertAll(b => b.data.id);
+            yield return "draw GestureRectPanel " + Rain;
+            foreach (string c in Wait(5)) yield return c;
+        }
+        List<Build> ring = new List<Build>(Ring(7).GetComponentsInChildren<Build>());
+        Assert.True(before.Exists(id => !ring.Exists(b => b.data.id == id)));
+        Build added = ring.Find(b => !before.Contains(b.data.id));
+        Assert.All(ring, b => Assert.True(b == added || b.data.placeIndex != added.data.placeIndex));
+    }
+
+    [Fact]
     public void HungerAndDiseaseStartBelowPointFourAndStopAtIt()
     {
         Play(Thresholds());
