@@ -14,7 +14,7 @@ using static Strokes;
 /// </summary>
 public class DisasterTests
 {
-    // The strokes of notes/strokes.md.
+    // The strokes of Play.cs's Strokes.
 
     static GameInfo Game { get { return UserData.gameInfo; } }
 

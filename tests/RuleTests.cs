@@ -254,7 +254,7 @@ public class RuleTests
     {
         Play.NewPrefs();
         GestureLibrary library = Boot.Start().LoadGestureLibrary().gestureLibrary;
-        // The heart of notes/strokes.md and a scribble, in screen points, y negated as
+        // The heart of Play.cs's Strokes and a scribble, in screen points, y negated as
         // GestureBehaviour passes them.
         List<Vector2> heart = Stroke(Strokes.Love);
         List<Vector2> scribble = Stroke("900,500 1050,640 820,700 1100,420 860,380 990,700 1120,560 800,450 1000,380 940,650");

@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Signs drawn on the gesture panel (J7), the sign buttons in use (J8) and the treasure chests (J13),
-/// played from scene Load with the player's loop; strokes from notes/strokes.md.
+/// played from scene Load with the player's loop; strokes from Play.cs's Strokes.
 /// </summary>
 public class SignTests
 {
