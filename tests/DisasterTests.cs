@@ -290,35 +290,34 @@ public class DisasterTests
         DrawUntil(Strokes.Light, () => !Skills.isShowNegDisease);
         Assert.True(Game.GetMedicalExponent(true) >= 0.4f);
 
-        // Locusts: first checked at game second 720 (the clock set as a saved game sets it, the
-        // eras passing frame by frame, with the people era 4 asks for), with food above 0.75
-        // (rains) and the environment below 0.25: a fifth to two fifths of the food lost.
-        Game.UpdatePopulationNum(System.Math.Max(0, 40 - Game.populationNum));
-        Game.SetCurGameTime(720);
-        WaitUntil(() => Game.gameTimes == 4 && Game.gameDays == 4, 5);
-        Assert.True(Game.isGaming);
-        for (int i = 0; i < 6 && Game.GetFoodExponent(true) <= 0.75f; i++)
+        // Locusts, by play: from game second 720 (era 4), with food above 0.75 and the environment
+        // below 0.25. Loves keep the people above each era's target, rains the food, lights the
+        // medicine, rays the safety; the rest goes to gold, whose later buildings pollute, and no
+        // greenery is raised (no wind sign). A fifth to two fifths of the food buildings are lost.
+        while (Game.isGaming && Game.gameTimes < 5 && !Shown("Locust"))
         {
-            Draw(Rain);
-            Wait(7);
+            Draw(Game.populationNum < SysData.gameConfig.baseTargetPopNumList[Game.gameTimes] + 6 ? Love
+                : Game.GetFoodExponent(true) < 0.55f ? Rain : Game.GetMedicalExponent(true) < 0.45f ? Strokes.Light
+                : Game.GetSafeExponent(true) < 0.45f ? Strokes.Ray : Gold);
+            Wait(4);
         }
-        Assert.True(Game.GetFoodExponent(true) > 0.75f);
-        // Pollution 30 past greening, applied as a building's effect is (every pollution building
-        // in the data adds more greening than pollution, so play never gets there).
-        int food = UserData.buildMap.GetBuildNumByType((int)BuildType.Food);
-        Game.pollution += Game.greening + 30;
-        NotiCenter.DispatchEvent(NCEvent.PollutionChangeEvent);
-        int lost = food - UserData.buildMap.GetBuildNumByType((int)BuildType.Food);
-        Assert.InRange(lost, System.Math.Max(1, food * 20 / 100), food * 40 / 100);
         Assert.True(Shown("Locust"));
-        Wait(0.5f);
+        Assert.True(Game.GetCurGameTime() >= 720 && Game.GetPollutionExponent(true) < 0.25f);
         Assert.Contains("触发蝗虫灾害", Screen());
         Assert.True(UserData.historyMap.GetHistoryInfoById(110).isUnLock);
+        int lost = Number(Screen().Split('\n').Last(t => t.StartsWith("损失食物类建筑")));
+        int food = UserData.buildMap.GetBuildNumByType((int)BuildType.Food) + lost;
+        Assert.InRange(lost, System.Math.Max(1, food * 20 / 100), food * 40 / 100);
 
-        // For 100 s no more locusts; the swarm leaves after its 10 s.
-        NotiCenter.DispatchEvent(NCEvent.PollutionChangeEvent);
-        Assert.Equal(food - lost, UserData.buildMap.GetBuildNumByType((int)BuildType.Food));
+        // The swarm leaves after its 10 s; for 100 s no more locusts, though a rain's new food
+        // buildings come with the food above 0.75.
+        float swarm = Game.GetCurGameTime();
         WaitUntil(() => !Shown("Locust"), 11);
+        Draw(Rain);
+        Wait(7);
+        Assert.True(UserData.buildMap.GetBuildNumByType((int)BuildType.Food) > food - lost);
+        Assert.True(Game.GetFoodExponent(true) > 0.75f && Game.GetCurGameTime() < swarm + 100);
+        Assert.False(Shown("Locust"));
     }
     static List<Threat> Threats()
     {
