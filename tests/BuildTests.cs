@@ -213,7 +213,7 @@ public class BuildTests
         foreach (string c in Until(1, 2)) yield return c;
         // Rains raise food plots on the first ring until the flood takes one; its rain raises another.
         List<int> before = null;
-        while (!UserData.skillMap.IsRain())
+        for (int i = 0; i < 20 && !UserData.skillMap.IsRain(); i++)
         {
             before = new List<Build>(Ring(7).GetComponentsInChildren<Build>()).ConvertAll(b => b.data.id);
             yield return "draw GestureRectPanel " + Rain;
