@@ -329,7 +329,6 @@ public class Threat : MonoBehaviour
         {
             UserData.gameInfo.UpdateFaithNum(-needFaith);
             Die();
-            UserData.gameInfo.threatDataList.Remove(data);
         } else
         {
             if (GLock.GetIsLockGT(LockName.clickThreat) > 0)
