@@ -74,11 +74,13 @@ public class Threat : MonoBehaviour
 
     /// <summary>
     /// Spawn path used when the player resisted: no kill count, and it dies on reaching the centre.
+    /// It is not kept in the saved list, so Continue does not rebuild it as an attacker.
     /// </summary>
     public void OnlyShow()
     {
         isOnlyShow = true;
         Show(0);
+        UserData.gameInfo.threatDataList.Remove(data);
     }
 
     /// <summary>

@@ -66,6 +66,8 @@ public class UINewSign : MonoBehaviour
 
         // The faith code is 1-based and the sign index 0-based, so code 3 shows slots 0 to 2.
         var signNum = UserData.signInfo.GetCurFaithCode() - 1;
+        // As Show() keeps it, so the next day does not announce the saved sign again.
+        curSignIndex = signNum;
         ShowSign(signNum);
     }
 

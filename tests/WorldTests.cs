@@ -201,10 +201,7 @@ public class WorldTests
         Engine.PointerClick(GameObject.Find("OKBtn"));
         // A finished food building, as the building jobs (J9) make one.
         UserData.buildMap.AddBuild(SysData.GetBuildConfigByGameTimesAndType(1, (int)BuildType.Food));
-        // Past game second 100: the first wolves run to the fire and die there, leaving the saved list.
-        Frames(105f);
-        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Threat>());
-        Assert.Empty(UserData.gameInfo.threatDataList);
+        Frames(95f);
         float saved = UserData.gameInfo.GetCurGameTime();
         Engine.PointerClick(GameObject.Find("StopBtn"));
         Frames(2f);
@@ -217,7 +214,15 @@ public class WorldTests
         Frames(3f);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(UserData.gameInfo.GetCurGameTime() > saved + 1f);
+        // About game second 100 the first wolves run to the fire to die there; the stop comes on
+        // their way, and they are not kept in the saved list.
+        for (int i = 0; i < 200 && UnityEngine.Object.FindObjectsOfType<Threat>().Length == 0; i++)
+        {
+            Engine.Frame(Player.Step);
+        }
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Threat>());
         Engine.PointerClick(GameObject.Find("StopBtn"));
+        Assert.Empty(UserData.gameInfo.threatDataList);
         Frames(2f);
         float stopped = UserData.gameInfo.GetCurGameTime();
         int faith = UserData.gameInfo.faithNum + UserData.gameInfo.unbeliefFaithNum;
@@ -242,10 +247,14 @@ public class WorldTests
         Assert.Equal(code, UserData.signInfo.GetCurFaithCode());
         Assert.True(UIMain.Instance.signRTs[code - 1].gameObject.activeSelf);
         Assert.False(UIMain.Instance.signRTs[code].gameObject.activeSelf);
-        // No dead wolf comes back to kill.
-        Frames(10f);
+        // No wolf comes back to kill, and the next day (second 120) announces no sign again.
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<Threat>());
+        Frames(2f);
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Humen>(), h => h.isDie);
+        Frames(20f);
         Assert.Equal(7, PeopleOnTable().Count);
+        Assert.Equal(5, UserData.gameInfo.gameDays);
+        Assert.Null(GameObject.Find("UINewSign"));
     }
 
     /// <summary>
