@@ -46,6 +46,8 @@ public class BGMSource : MonoBehaviour
         {
             return;
         }
+        // A source that hands over to itself at its piece's end lets go of the old layers first.
+        Clear();
         isSeted = true;
         audioSource.clip = clip;
 

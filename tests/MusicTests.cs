@@ -132,6 +132,34 @@ public class MusicTests
             Assert.Equal("1C1", piece.clipname);
             Assert.True(piece.bgmLevl2.IsPlaying() && piece.bgmLevl3.IsPlaying());
             Assert.Equal("1C1L3", piece.bgmLevl3.clipname);
+
+            // From era 2 a piece hands over at its own end, often to its own source: the next
+            // piece lets go of the last one's layers and gets its own.
+            UserData.gameInfo.gameDays = 7;
+            UserData.gameInfo.SetCurGameTime(SysData.GetEraConfigById(1).daysSeconds[7] - 0.01f);
+            yield return "wait 0.5";
+            Assert.Equal(2, UserData.gameInfo.gameTimes);
+            // Food for them, so hunger does not take the level away.
+            UserData.gameInfo.foodNum = 1000;
+            UserData.gameInfo.UpdatePopulationNum(700 - UserData.gameInfo.populationNum);
+            Assert.Equal(3, Bgm.curLevel);
+            string[] last = new string[2];
+            bool selfHandOver = false;
+            for (int i = 0; i < 400 && !selfHandOver; i++)
+            {
+                yield return Session.Active("AchiTip") ? "click CloseBtn" : "wait 0.5";
+                for (int s = 0; s < 2; s++)
+                {
+                    piece = Bgm.bgmSource[s];
+                    if (piece.IsPlaying() && piece.clipname.StartsWith("2") && piece.bgmLevl2)
+                    {
+                        Assert.Equal(piece.clipname + "L2", piece.bgmLevl2.clipname);
+                        selfHandOver |= last[s] != null && last[s] != piece.clipname && piece.bgmLevl2.IsPlaying();
+                    }
+                    last[s] = piece.IsPlaying() ? piece.clipname : null;
+                }
+            }
+            Assert.True(selfHandOver);
         }
     }
 
