@@ -80,7 +80,6 @@ public class Threat : MonoBehaviour
     {
         isOnlyShow = true;
         Show(0);
-        UserData.gameInfo.threatDataList.Remove(data);
     }
 
     /// <summary>
@@ -109,8 +108,11 @@ public class Threat : MonoBehaviour
         UpdateAni(TBehaviour.Stand);
         navMeshAgent.isStopped = false;
 
-        // Registered for saving; removed again when it kills or dies.
-        UserData.gameInfo.threatDataList.Add(data);
+        // Registered for saving, unless it only shows; removed again when it kills or dies.
+        if (!isOnlyShow)
+        {
+            UserData.gameInfo.threatDataList.Add(data);
+        }
     }
 
     private void UpdateModel()
