@@ -151,8 +151,8 @@ public class Build : MonoBehaviour
     public Build UpdateAni(float normalizedTime)
     {
         
-        // Seed plots have no model, so buildModel would be null here.
-        if (data.state == (int) BuildState.SeedPlant) return this;
+        // Seed plots, and plots whose model is not loaded (or went back to its pool), have none.
+        if (data.state == (int) BuildState.SeedPlant || mCurGo == null) return this;
         buildModel.animator.Play("Take 001", 0, normalizedTime);
         return this;
     }

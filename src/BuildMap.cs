@@ -1193,9 +1193,9 @@ public class EndingInfo
 
         // A death ratio of 20% or more of the population triggers the plague, e.g. 25 deaths in
         // 100 people gives 0.25. popNum is the divisor; zero yields Infinity or NaN instead of
-        // throwing, and the 0.2 check treats NaN as too small.
+        // throwing, and NaN (no one died of no one) counts as too small.
         float percent = (float)Mathf.Abs(dieNum) / (float)popNum;
-        if(percent < 0.2f)
+        if(percent < 0.2f || float.IsNaN(percent))
         {
             return;
         }

@@ -309,10 +309,8 @@ public class FactoryManager : MonoBehaviour {
         int maxShowNum = maxSlotNum > buildSlot ? buildSlot : maxSlotNum;
         int stillCanShow = maxShowNum - curShowNum;
         if (stillCanShow > 0) {
-            // Every build added in this loop uses the same data, so all of them share one id.
-            for (int i = 0; i < stillCanShow; i++) {
-                AddBuild(data);
-            }
+            // One build for this data's id; the free places fill as later builds come.
+            AddBuild(data);
         } else {
             // When the cap is full, only state 2 reuses a shown build. It takes the first one that
             // is not building, or else the first in the list.

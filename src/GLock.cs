@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// dtEndtime is in wall-clock milliseconds and gtEndtime in game-time milliseconds. Click locks use
-/// only the two click counters.
+/// dtEndtime is in wall-clock milliseconds and gtEndtime in game-time milliseconds, scaled or
+/// unscaled as isUnScaletime says. Click locks use only the two click counters.
 /// </summary>
 public struct LockInfo
 {
@@ -12,6 +12,7 @@ public struct LockInfo
     public LockName name;
     public long dtEndtime;
     public int gtEndtime;
+    public bool isUnScaletime;
     public int curClickTimes;
     public int totalClickTimes;
 
@@ -190,7 +191,7 @@ public class GLock
             }
             else if (mLockMap[lockName].type == LockType.GameTime)
             {
-                return GetIsLockGT(name, callBack) > 0 ? true : false;
+                return GetIsLockGT(name, callBack, mLockMap[lockName].isUnScaletime) > 0 ? true : false;
             }
             else if (mLockMap[lockName].type == LockType.ClickTimes)
             {
@@ -237,6 +238,7 @@ public class GLock
         lockInfo.type = LockType.GameTime;
         lockInfo.name = name;
         lockInfo.gtEndtime = (int)GetNowGameTime(true, isUnScaletime) + time;
+        lockInfo.isUnScaletime = isUnScaletime;
         mLockMap.Add((int)name, lockInfo);
     }
 

@@ -615,9 +615,7 @@ public class Humen : MonoBehaviour
             }
             else if (data.status == (int)(HumenBehaviour.Dance)|| data.status == (int)(HumenBehaviour.Run))
             {
-                // Note that GetNormalizedTime is applied twice here, so the inner result is used
-                // as the cycle length for the outer call.
-                UpdateAni(UserData.gameInfo.GetNormalizedTime(UserData.gameInfo.GetNormalizedTime(2f)),HumenBehaviour.Dance);
+                UpdateAni(UserData.gameInfo.GetNormalizedTime(2f),HumenBehaviour.Dance);
             }
         }
         return this;
@@ -909,8 +907,8 @@ public class Humen : MonoBehaviour
         if (negative!=-1)
         {
             FactoryManager.Instance.humenFactory.FreshHumenNegative(negative);
-            negative = -1;
             HideNegative();
+            negative = -1;
         }
         FactoryManager.Instance.humenFactory.OnHumenDieReAddHumen(this.transform);
         FactoryManager.Instance.humenFactory.SetHumenPosition(false,false);

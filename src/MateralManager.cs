@@ -73,8 +73,11 @@ public class MateralManager : MonoBehaviour
             return GetSource(name);
         }
         Material material = null;        
-        // Instantiate is called on null when the name is unknown.
-        material = Material.Instantiate(GetSource(name));
+        // An unknown name gives null.
+        if (GetSource(name) != null)
+        {
+            material = Material.Instantiate(GetSource(name));
+        }
         return material;
     }
 }

@@ -122,8 +122,9 @@ public class NotiCenter
             CallBack del = item [i] as CallBack;
             if (del == null)
                 continue;
-            // Skips callbacks whose target prints as "null", as a destroyed Unity object does.
-            if(del.Target.ToString() == "null") {
+            // Skips callbacks whose target prints as "null", as a destroyed Unity object does; a
+            // static method has no target.
+            if(del.Target != null && del.Target.ToString() == "null") {
                 continue;
             }
             del (data);

@@ -14,9 +14,10 @@ public class SEManager : MonoBehaviour {
     /// </summary>
     private Dictionary<string, AudioControl> mSEDic = new Dictionary<string, AudioControl>();
     /// <summary>
-    /// Every control name PlayPhrase can produce: a base name plus a suffix from 1 to 3.
+    /// Every control name PlayPhrase can produce: a base name, alone or with a suffix from 1 to 3.
     /// </summary>
     private string[] phraseNames = new string[] {
+        "love","rain","ray","light","sound","wind","gold",
         "love1","love2","love3",
         "rain1","rain2","rain3",
         "ray1","ray2","ray3",

@@ -61,14 +61,16 @@ public class Threat : MonoBehaviour
         isOnlyShow = false;
 
         transform.LookAt(Vector3.zero);
+        // The era's model and speed, as Show takes them.
+        SetModelPoolName();
         curModel = PoolerManager.Instance.GetPoolObj(data.modelPoolName);
         curModel.transform.SetParent(transform);
         curModel.transform.localPosition = Vector3.zero;
         curModel.transform.localRotation = Quaternion.identity;
         animator = curModel.GetComponent<Animator>();
-        // The saved status is already in data, so UpdateAni's same-status check skips the
-        // crossfade here.
-        UpdateAni((TBehaviour)data.status);
+        // The saved status is already in data, so UpdateAni's same-status check would skip the
+        // crossfade: the saved clip is started here.
+        animator.CrossFade(((TBehaviour)data.status).ToString(), 0, 0);
         navMeshAgent.isStopped = false;
     }
 
@@ -387,6 +389,7 @@ public class Threat : MonoBehaviour
     public void Remove()
     {
         transform.DOKill();
+        curModel.transform.DOKill();
         skillTarget = null;
         isOnlyShow = false;
         isUsing = false;

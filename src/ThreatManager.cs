@@ -214,6 +214,7 @@ public class ThreatManager : MonoBehaviour
         for (int i = 0; i < threatList.Count; i++) {
             threatList [i].Remove ();
         }
+        threatList.Clear ();
         UISkills.OnRemove ();
         UserData.gameInfo.threatDataList.Clear ();
     }

@@ -50,11 +50,11 @@ public class WaterManager : MonoBehaviour
 
     /// <summary>
     /// Picks five random spots from waterTF once and creates a hidden puddle on each; later calls
-    /// return early while five spots are held.
+    /// return early while spots are held.
     /// </summary>
     private void SetWaterTransParenList()
     {
-        if (waterTransParentList.Count == 5)
+        if (waterTransParentList.Count > 0)
         {
             return;
         }

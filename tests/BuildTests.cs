@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using HighlightingSystem;
 using UnityEngine;
@@ -199,6 +200,18 @@ public class BuildTests
         Assert.Equal(4, map.GetBuildNumByType((int)BuildType.Medical));
         Assert.False(marked.buildingGo.activeSelf);
         Assert.All(Plots(), b => Assert.NotNull(b.GetComponentInChildren<BuildModel>()));
+
+        // Losses take shown plots while a building stays unshown: two places are free, and the
+        // next building takes one of them, once, and is saved once.
+        map.RandomRedBuildByType(40, 40, (int)BuildType.Food);
+        List<Build> food = Plots().FindAll(b => b.data.type == (int)BuildType.Food);
+        Assert.Equal(2, food.Count);
+        Assert.Equal(3, map.GetBuildNumByType((int)BuildType.Food));
+        map.AddBuild(SysData.GetBuildConfigByGameTimesAndType(1, (int)BuildType.Food));
+        food = Plots().FindAll(b => b.data.type == (int)BuildType.Food);
+        Assert.Equal(3, food.Count);
+        Assert.Equal(3, food.ConvertAll(b => b.data.id).Distinct().Count());
+        Assert.Equal(map.buildDataList.Count, map.buildDataList.Distinct().Count());
     }
 
     [Fact]

@@ -388,6 +388,28 @@ public class DisasterTests
         Assert.Contains("战争爆发!!", Screen());
         Assert.True(Threats().Count(t => t.data.killNum > 0) >= 1);
         Assert.Null(QueuedTip("战争胜利!!"));
+
+        // A tapped threat sinks for 7 s. A new game begun meanwhile takes the threats back to the
+        // pool, and the old sink does not end the new game's threat that reuses its object: that
+        // one dies at the fire at once and sinks for its own 7 s.
+        Game.UpdateFaithNum(SysData.gameConfig.baseKillThreatNeedFaith);
+        Threat tapped = Threats().First(t => t.data.killNum > 0);
+        Tap(tapped.gameObject);
+        Wait(3);
+        Tap(GameObject.Find("StopBtn"));
+        Wait(2);
+        Tap(GameObject.Find("NewGameBtn"));
+        Wait(1);
+        Tap(GameObject.Find("EnterBtn"));
+        Wait(1);
+        ThreatManager.Instance.ShowThreat();
+        Assert.Contains(tapped, Threats());
+        Wait(5);
+        Assert.True(tapped.gameObject.activeSelf);
+        // With the new game's threats gone, their mood track stops.
+        Wait(4);
+        Assert.Empty(Threats());
+        Assert.False(AudioManager.Instance.mBGMManager.badSource[0].audioSource.isPlaying);
     }
 
     [Fact]

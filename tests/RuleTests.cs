@@ -19,6 +19,13 @@ public class Ear : MonoBehaviour
     {
         heard.Add("ear");
     }
+
+    public static List<string> heardByStatic = new List<string>();
+
+    public static void HearStatic(JsonData data)
+    {
+        heardByStatic.Add("static");
+    }
 }
 
 public class RuleTests
@@ -34,11 +41,15 @@ public class RuleTests
         NotiCenter.AddEventListener(NCEvent.PopChangeEvent, d => heard.Add("5:" + d["n"]), EventLv.Lv5);
         NotiCenter.AddEventListener(NCEvent.PopChangeEvent, d => heard.Add("1:" + d["n"]), EventLv.Lv1);
         NotiCenter.AddEventListener(NCEvent.FoodChangeEvent, d => heard.Add("food"), EventLv.Lv1);
+        // A static method has no target object; it hears, and so do the listeners after it.
+        Ear.heardByStatic.Clear();
+        NotiCenter.AddEventListener(NCEvent.PopChangeEvent, Ear.HearStatic, EventLv.Lv1);
 
         JsonData data = new JsonData();
         data["n"] = 7;
         NotiCenter.DispatchEvent(NCEvent.PopChangeEvent, data);
         Assert.Equal(new[] { "1:7", "5:7", "10:7" }, heard);
+        Assert.Single(Ear.heardByStatic);
     }
 
     [Fact]
@@ -143,10 +154,12 @@ public class RuleTests
         Assert.True(GLock.GetIsLock(LockName.clickThreat));
         Assert.InRange(GLock.GetIsLockGT(LockName.clickThreat), 400, 600);
 
-        // Paused: scaled game time stands still, unscaled time runs on.
+        // Paused: scaled game time stands still, unscaled time runs on, and each lock keeps the
+        // clock it was added on.
         Time.timeScale = 0f;
         Step(1f);
         Assert.True(GLock.GetIsLock(LockName.clickThreat));
+        Assert.False(GLock.GetIsLock(LockName.scrollRectSE));
         Assert.Equal(0, GLock.GetIsLockGT(LockName.scrollRectSE, null, true));
 
         Time.timeScale = 1f;
