@@ -17,6 +17,6 @@ public class EventHandler : MonoBehaviour, IPointerDownHandler, IPointerExitHand
     /// </summary>
     public void OnPointerDown(PointerEventData eventData)
     {
-        animator.Play(animationName);
+        animator.Play(animationName, -1, 0f);
     }
 }

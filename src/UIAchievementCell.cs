@@ -141,6 +141,7 @@ public class UIAchievementCell : MonoBehaviour
     /// </summary>
     public void FreshDoneProgress()
     {
+        doneImgGo.SetActive(achievementInfo.isDone);
         // Skipping a zero total avoids dividing by zero.
         if (sysTotalNum <= 0)
         {
@@ -149,6 +150,5 @@ public class UIAchievementCell : MonoBehaviour
         // Float division gives a fraction, e.g. 3 done of 4 needed fills 0.75; it is not clamped
         // above 1.
         foreProgress.fillAmount = achievementInfo.totalDoneNum / (float)sysTotalNum;
-        doneImgGo.SetActive(achievementInfo.isDone);
     }
 }

@@ -78,7 +78,7 @@ public class UICollectFlame : MonoBehaviour
         float endMovePosTime = 0;
         float.TryParse(data.endMovePosTimeStr, out endMovePosTime);
         float time = endMovePosTime - UserData.gameInfo.GetCurGameTime();
-       rectTransform.DOAnchorPos(new Vector2(data.targetPosX, data.targetPosY), time);
+       rectTransform.DOAnchorPos(new Vector2(data.targetPosX, data.targetPosY), time).OnComplete(OnTrigger);
    }
 
     public UICollectFlame Play(int carryFaithNum)
@@ -137,7 +137,8 @@ public class UICollectFlame : MonoBehaviour
     }
 
     /// <summary>
-    /// The guard keeps the object from going back to the pool twice.
+    /// The guard keeps the object from going back to the pool twice; the flight's tweens end here,
+    /// so none of them reaches the object's next flight.
     /// </summary>
     public void Remove()
     {
@@ -146,6 +147,7 @@ public class UICollectFlame : MonoBehaviour
             return;
         }
         isUsing = false;
+        rectTransform.DOKill();
         PoolerManager.Instance.PutPoolObj(UIEffects.CollectFlamePool, this.gameObject);
     }
 

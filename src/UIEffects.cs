@@ -84,9 +84,9 @@ public class UIEffects : MonoBehaviour
             return;
         }
 
-        // Clearing drops references to earlier flames without removing them, so
-        // RemoveAllUICollectFlame will not reach those objects afterwards.
-        collectFlameList.Clear();
+        // Only flames that have landed leave the list, so RemoveAllUICollectFlame still reaches
+        // those in flight.
+        collectFlameList.RemoveAll(flame => flame.data.doStatus == 0);
         for (int i = 0; i < list.Count; i++)
         {
             GameObject go = PoolerManager.Instance.GetPoolObj(CollectFlamePool);

@@ -35,6 +35,11 @@ public class UILog : MonoBehaviour
         isInit = true;
     }
 
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= OnDebugCallBackHandler;
+    }
+
     private void OnDebugCallBackHandler(string condition, string stackTrace, UnityEngine.LogType type)
     {
         // Plain logs and warnings are ignored; only errors, asserts and exceptions replace the

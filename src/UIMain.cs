@@ -117,8 +117,15 @@ public class UIMain : MonoBehaviour
     private void SetStreamlineBtn() {
         int num = PlayerPrefs.GetInt("StreamlineMode");
         // Restores the saved layout without animating: 0 leaves the button as is, 1 turns it 180
-        // degrees. This relies on PlayerPrefs defaulting to 0 when the key is missing.
+        // degrees and puts panels 0 to 2 where StreamlineMode sends them. This relies on
+        // PlayerPrefs defaulting to 0 when the key is missing.
         btns[0].transform.Rotate(Vector3.forward * num * 180);
+        if (num == 1)
+        {
+            bodys[0].anchoredPosition = Vector2.up*bodyDistanceUp;
+            bodys[1].anchoredPosition = Vector2.down*bodyDistance;
+            bodys[2].anchoredPosition = Vector2.left*bodyDistanceUp;
+        }
     }
 
     private void Fresh() {
@@ -161,8 +168,9 @@ public class UIMain : MonoBehaviour
             float duration = 1;
             int addNum = (int)data["addNum"];
             
-            // Resets scale first so a second population change during a running pulse does not
+            // Ends a running pulse and resets scale first, so a second population change does not
             // start from an enlarged size.
+            populationText.transform.DOKill();
             populationText.transform.localScale = Vector3.one;
             // Scales up over duration, then back down after the same delay; the text only shows
             // the new number when the shrink ends, about 2 seconds in. Example: duration 1 gives
@@ -667,9 +675,10 @@ public class UIMain : MonoBehaviour
         }
 
         highSelectSign.gameObject.SetActive(true);
-        // Kills tweens on the image, but the scale tween runs on its rectTransform, so a pending
-        // OnComplete from an earlier call can still hide the sign early.
+        // Kills tweens on the image and the scale tween on its rectTransform, so a pending
+        // OnComplete from an earlier call cannot hide the sign early.
         highSelectSign.DOKill();
+        highSelectSign.rectTransform.DOKill();
         highSelectSign.rectTransform.localScale = Vector3.one;
         highSelectSign.rectTransform.anchoredPosition = new Vector2(0,0);
         highSelectSign.rectTransform.DOScale(Vector3.one*1.5f,0.5f).OnComplete(()=> {

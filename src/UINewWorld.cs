@@ -225,7 +225,7 @@ public class UINewWorld : MonoBehaviour {
     private Vector3 GetScale(int index) {
         // p of 0 keeps full scale; distance 1 or 4 (a wrap-around neighbour) gives 0.8, distance 2
         // or 3 gives 0.6.
-        Vector3 result = Vector2.one;
+        Vector3 result = Vector3.one;
         int p = curWorldIndex - index;
 
         switch( p ) {

@@ -69,8 +69,8 @@ public class UITipWindow : MonoBehaviour
                     continue;
 
                 // Skips handlers whose target prints as "null", which is how a destroyed Unity
-                // object reports itself.
-                if (handlers.Target.ToString() == "null")
+                // object reports itself; a static method has no target.
+                if (handlers.Target != null && handlers.Target.ToString() == "null")
                     continue;
 
                 handlers();
@@ -90,7 +90,7 @@ public class UITipWindow : MonoBehaviour
                 if (handlers == null)
                     continue;
 
-                if (handlers.Target.ToString() == "null")
+                if (handlers.Target != null && handlers.Target.ToString() == "null")
                     continue;
 
                 handlers();
