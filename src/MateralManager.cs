@@ -74,9 +74,10 @@ public class MateralManager : MonoBehaviour
         }
         Material material = null;        
         // An unknown name gives null.
-        if (GetSource(name) != null)
+        Material source = GetSource(name);
+        if (source != null)
         {
-            material = Material.Instantiate(GetSource(name));
+            material = Material.Instantiate(source);
         }
         return material;
     }

@@ -62,12 +62,7 @@ public class Threat : MonoBehaviour
 
         transform.LookAt(Vector3.zero);
         // The era's model and speed, as Show takes them.
-        SetModelPoolName();
-        curModel = PoolerManager.Instance.GetPoolObj(data.modelPoolName);
-        curModel.transform.SetParent(transform);
-        curModel.transform.localPosition = Vector3.zero;
-        curModel.transform.localRotation = Quaternion.identity;
-        animator = curModel.GetComponent<Animator>();
+        UpdateModel();
         // The saved status is already in data, so UpdateAni's same-status check would skip the
         // crossfade: the saved clip is started here.
         animator.CrossFade(((TBehaviour)data.status).ToString(), 0, 0);
