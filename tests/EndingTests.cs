@@ -13,8 +13,9 @@ static class Session
 {
     public const string Love = "draw GestureRectPanel " + Strokes.Love;
 
-    // Menu to the opening story, whose lines have faded in, clicked for the first faith.
-    public static readonly string[] NewGame = { "wait 6", "click NewGameBtn", "wait 1", "click EnterBtn", "wait 6", "click UINewbie", "wait 4" };
+    // Menu to the opening story, whose lines have faded in, clicked for the first faith; its
+    // tokens fly for up to 4.1 s before the first faith's page opens.
+    public static readonly string[] NewGame = { "wait 6", "click NewGameBtn", "wait 1", "click EnterBtn", "wait 6", "click UINewbie", "wait 4.5" };
 
     // The settings' CloseTutorialBtn skips every tutorial but the first faith's.
     public static readonly string[] SkipTutorials = { "wait 6", "click GameSettingBtn", "wait 2", "click CloseTutorialBtn", "click CloseBtn", "wait 2" };
