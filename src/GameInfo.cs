@@ -150,7 +150,7 @@ public class GameInfo
     /// </summary>
     public int GetFoodNum()
     {
-        float value = (float)foodNum;
+        float value = foodNum;
 
         float m = 0f;
         float n = 0f;
@@ -235,21 +235,21 @@ public class GameInfo
         float p = 1;
         float offsetValue = 50;
 
-        float xishu = GetFoodNum() - populationNum / p + offsetValue;
+        float exponent = GetFoodNum() - populationNum / p + offsetValue;
 
-        if (xishu < 0)
+        if (exponent < 0)
         {
-            xishu = 0;
+            exponent = 0;
         }
-        else if (xishu > 100)
+        else if (exponent > 100)
         {
-            xishu = 100;
+            exponent = 100;
         }
         if (!isPer)
         {
-            return xishu;
+            return exponent;
         }
-        return xishu / 100;
+        return exponent / 100;
     }
 
     public int GetRemainPopNum()
@@ -283,21 +283,21 @@ public class GameInfo
         float offsetValue = 50;
         // Safety index: safe minus the effective danger (doubled during a war threat), plus 50,
         // clamped to 0..100. It stays neutral at 0.5 until "ray" is unlocked.
-        float xishu = safe - GetDangerous() + offsetValue;
+        float exponent = safe - GetDangerous() + offsetValue;
 
-        if (xishu < 0)
+        if (exponent < 0)
         {
-            xishu = 0;
+            exponent = 0;
         }
-        else if (xishu > 100)
+        else if (exponent > 100)
         {
-            xishu = 100;
+            exponent = 100;
         }
         if (!isPer)
         {
-            return xishu;
+            return exponent;
         }
-        return xishu / 100;
+        return exponent / 100;
     }
 
     public float GetMedicalExponent(bool isPer = true)
@@ -319,22 +319,22 @@ public class GameInfo
         // Medical index: health minus population plus 50, reduced further by the skill's random
         // medical penalty before clamping. For example, health 40, population 20 and penalty 5
         // give 65.
-        float xishu = health - populationNum / p + offsetValue;
-        xishu -= UserData.skillMap.redRandomMedNum;
+        float exponent = health - populationNum / p + offsetValue;
+        exponent -= UserData.skillMap.redRandomMedNum;
 
-        if (xishu < 0)
+        if (exponent < 0)
         {
-            xishu = 0;
+            exponent = 0;
         }
-        else if (xishu > 100)
+        else if (exponent > 100)
         {
-            xishu = 100;
+            exponent = 100;
         }
         if (!isPer)
         {
-            return xishu;
+            return exponent;
         }
-        return xishu / 100;
+        return exponent / 100;
     }
 
     public float GetCultureExponent(bool isPer = true)
@@ -353,28 +353,28 @@ public class GameInfo
         float p = 1;
         float offsetValue = 50;
 
-        float xishu = culture - populationNum / p + offsetValue;
+        float exponent = culture - populationNum / p + offsetValue;
 
-        if (xishu < 0)
+        if (exponent < 0)
         {
-            xishu = 0;
+            exponent = 0;
         }
-        else if (xishu > 100)
+        else if (exponent > 100)
         {
-            xishu = 100;
+            exponent = 100;
         }
         if (!isPer)
         {
-            return xishu;
+            return exponent;
         }
 
         // The nuclear-war ending check runs only when the fraction is requested; calls with isPer
         // false skip it.
-        float result2 = xishu / 100;
+        float perExponent = exponent / 100;
 
-        UserData.endingInfo.TriggerANuclearWar(result2);
+        UserData.endingInfo.TriggerANuclearWar(perExponent);
 
-        return result2;
+        return perExponent;
     }
 
     public float GetPollutionExponent(bool isPer = true)
@@ -393,21 +393,21 @@ public class GameInfo
         float offsetValue = 50;
         // Pollution index: greening minus pollution plus 50, clamped to 0..100. It is neutral
         // until "wind" is unlocked.
-        float xishu = greening - pollution + offsetValue;
+        float exponent = greening - pollution + offsetValue;
 
-        if (xishu < 0)
+        if (exponent < 0)
         {
-            xishu = 0;
+            exponent = 0;
         }
-        else if (xishu > 100)
+        else if (exponent > 100)
         {
-            xishu = 100;
+            exponent = 100;
         }
         if (!isPer)
         {
-            return xishu;
+            return exponent;
         }
-        return xishu / 100;
+        return exponent / 100;
     }
 
     public float GetEconomicExponent(bool isPer = true)
@@ -424,28 +424,28 @@ public class GameInfo
         }
 
         float offsetValue = 50;
-        float xishu = GetEconomic() - cost + offsetValue;
+        float exponent = GetEconomic() - cost + offsetValue;
 
-        if (xishu < 0)
+        if (exponent < 0)
         {
-            xishu = 0;
+            exponent = 0;
         }
-        else if (xishu > 100)
+        else if (exponent > 100)
         {
-            xishu = 100;
+            exponent = 100;
         }
         if (!isPer)
         {
-            return xishu;
+            return exponent;
         }
 
         // The new-human ending check runs only in the fraction form, the same way the culture
         // index triggers its ending.
-        float result2 = xishu / 100;
+        float perExponent = exponent / 100;
 
-        UserData.endingInfo.TriggerNewHuman(result2);
+        UserData.endingInfo.TriggerNewHuman(perExponent);
 
-        return result2;
+        return perExponent;
     }
 
     public void Update()
@@ -557,13 +557,13 @@ public class GameInfo
             //天数变化
 
             //代码1：当前天数+1
-            int tempDay = gameDays + 1;
+            int nextDay = gameDays + 1;
             // Advances one day while the era still has days left. Returning here means at most one
             // day or era step happens per frame.
-            if (sysEraConfig.daysSeconds.Count > tempDay)
+            if (sysEraConfig.daysSeconds.Count > nextDay)
             {
                 //当前天数小于总天数
-                gameDays = tempDay;
+                gameDays = nextDay;
                 NotiCenter.DispatchEvent(NCEvent.GameDaysChangeEvent);
                 UILog.Debug("天数变化");
                 UpdateDangerous();
@@ -572,13 +572,13 @@ public class GameInfo
             }
 
             //代码2：当前时代+1
-            int tempTime = gameTimes + 1;
+            int nextTimes = gameTimes + 1;
             // A null era config means the last era has ended. Growth then continues below as the
             // endgame.
-            sysEraConfig = SysData.GetEraConfigById(tempTime);
+            sysEraConfig = SysData.GetEraConfigById(nextTimes);
             if (sysEraConfig != null)
             {
-                gameTimes = tempTime;
+                gameTimes = nextTimes;
                 gameDays = 1;
 
                 NotiCenter.DispatchEvent(NCEvent.GameTimesChangeEvent);
@@ -627,17 +627,17 @@ public class GameInfo
     /// </summary>
     public bool HasLovePop()
     {
-        int num = populationNum - GetFallInLoveNum();
+        int freeNum = populationNum - GetFallInLoveNum();
 
         // More than one free person means at least one pair can still fall in love.
-        return num > 1;
+        return freeNum > 1;
     }
 
     public bool HasShowLovePop()
     {
-        int num = mDisplayHumenNum - GetAllFallInLoveDisplayNum();
+        int freeDisplayNum = mDisplayHumenNum - GetAllFallInLoveDisplayNum();
 
-        return num > 1;// 我擦，上面是 expectPopulationNum 想追赶上真实人数，这里外面需要判断还能有多少个显示人物，为做互相追赶的逻辑
+        return freeDisplayNum > 1;// 我擦，上面是 expectPopulationNum 想追赶上真实人数，这里外面需要判断还能有多少个显示人物，为做互相追赶的逻辑
     }
 
     /// <summary>
@@ -655,11 +655,11 @@ public class GameInfo
             return false;
         }
 
-        float xishu = UnityEngine.Random.Range(1f, 6f);
+        float factor = UnityEngine.Random.Range(1f, 6f);
         // The group size is the free population times a random factor of 1..6, divided by 10 and
         // clamped to 2..40. Children number between pairs and twice pairs. For example, 20 free
         // people with a factor of 3 give 6, which is 3 pairs and 3..6 children.
-        float offsetValue = popNum * xishu / 10;
+        float offsetValue = popNum * factor / 10;
         int offsetNum = (int)offsetValue;
 
         if (offsetNum < 2)
@@ -765,22 +765,22 @@ public class GameInfo
 
     public int GetFallInLoveNum()
     {
-        int num = 0;
+        int totalNum = 0;
         for (int i = 0; i < fallInLoveList.Count; i++)
         {
-            num += fallInLoveList[i].fallInLoveNum;
+            totalNum += fallInLoveList[i].fallInLoveNum;
         }
-        return num;
+        return totalNum;
     }
 
     public int GetAllFallInLoveDisplayNum()
     {
-        int num = 0;
+        int totalNum = 0;
         for (int i = 0; i < fallInLoveList.Count; i++)
         {
-            num += fallInLoveList[i].displayNum;
+            totalNum += fallInLoveList[i].displayNum;
         }
-        return num;
+        return totalNum;
     }
 
     public void OnAccidentCancelFallInLove()
@@ -1089,10 +1089,10 @@ public class GameInfo
         if (populationNum >= maxPopulationNum)
         {
             int offsetGameTimes = UserData.buildMap.GetOffesetGameTimesByType((BuildType.Live));
-            SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, 1);
+            SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, (int)BuildType.Live);
 
-            int num = populationNum - maxPopulationNum;
-            int n = num / sysBuildConfig.effect["addMaxPopulationNum"];
+            int overflowNum = populationNum - maxPopulationNum;
+            int n = overflowNum / sysBuildConfig.effect["addMaxPopulationNum"];
 
             for (int i = 0, length = n + 1; i < length; i++)
             {
@@ -1136,21 +1136,21 @@ public class GameInfo
     public GameInfo UpdateBuildTypeFood(int addValue)
     {
         int offsetGameTimes = UserData.buildMap.GetOffesetGameTimesByType((BuildType.Food));
-        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, 2);
+        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, (int)BuildType.Food);
 
-        List<BuildInfo> tempList = UserData.buildMap.GetPlaneListByType(BuildType.Food);
+        List<BuildInfo> planeList = UserData.buildMap.GetPlaneListByType(BuildType.Food);
         int buildNum = 0;
-        if (tempList.Count > 0)
+        if (planeList.Count > 0)
         {
-            for (int i = 0; i < tempList.Count; i++)
+            for (int i = 0; i < planeList.Count; i++)
             {
                 // Points flow through the unfinished food plots in order. Each plot's surplus over
                 // its target carries on to the next plot.
-                tempList[i].curValue += addValue;
+                planeList[i].curValue += addValue;
 
-                if (tempList[i].curValue > tempList[i].sysValue)
+                if (planeList[i].curValue > planeList[i].sysValue)
                 {
-                    addValue = tempList[i].curValue - tempList[i].sysValue;
+                    addValue = planeList[i].curValue - planeList[i].sysValue;
                     buildNum++;
                 }
                 else
@@ -1158,21 +1158,21 @@ public class GameInfo
                     addValue = 0;
                 }
 
-                if (tempList[i].curValue >= tempList[i].sysValue)
+                if (planeList[i].curValue >= planeList[i].sysValue)
                 {
                     // State 2 starts construction. Start and end are stored in milliseconds of
                     // game time.
-                    tempList[i].state = 2;
-                    tempList[i].starttime = Utility.FloatToInt_1000(curGameTime);
-                    tempList[i].endtime = Utility.FloatToInt_1000(curGameTime + sysBuildConfig.costTime);
-                    UserData.buildMap.PlaneToConstruct(tempList[i]);
+                    planeList[i].state = 2;
+                    planeList[i].starttime = Utility.FloatToInt_1000(curGameTime);
+                    planeList[i].endtime = Utility.FloatToInt_1000(curGameTime + sysBuildConfig.costTime);
+                    UserData.buildMap.PlaneToConstruct(planeList[i]);
 
                     buildNum++;
                 }
                 else
                 {
                     //更新显示数量
-                    UserData.buildMap.UpdateBuildDisplay(tempList[i]);
+                    UserData.buildMap.UpdateBuildDisplay(planeList[i]);
                 }
             }
         }
@@ -1289,7 +1289,7 @@ public class GameInfo
     public GameInfo UpdateBuildTypeWar()
     {
         int offsetGameTimes = UserData.buildMap.GetOffesetGameTimesByType((BuildType.War));
-        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, 3);
+        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, (int)BuildType.War);
         // Each building costs sysValue times the truncated consumption, paid from fightWill. For
         // example, sysValue 5 and consumption 6.03 cost 30 each, so 95 will builds 3 and leaves 5.
         int minValue = sysBuildConfig.sysValue * (int)(GetTotalDayConsume());
@@ -1348,7 +1348,7 @@ public class GameInfo
     public GameInfo UpdateBuildTypeMedical()
     {
         int offsetGameTimes = UserData.buildMap.GetOffesetGameTimesByType((BuildType.Medical));
-        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, 4);
+        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, (int)BuildType.Medical);
         // Same cost rule as war buildings, paid from medical.
         int minValue = sysBuildConfig.sysValue * (int)(GetTotalDayConsume());
         int buildNum = medical / minValue;
@@ -1406,7 +1406,7 @@ public class GameInfo
     public GameInfo UpdateBuildTypeCulture()
     {
         int offsetGameTimes = UserData.buildMap.GetOffesetGameTimesByType((BuildType.Culture));
-        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, 5);
+        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, (int)BuildType.Culture);
         // Same cost rule, paid from truth.
         int minValue = sysBuildConfig.sysValue * (int)(GetTotalDayConsume());
         int buildNum = truth / minValue;
@@ -1464,7 +1464,7 @@ public class GameInfo
     public GameInfo UpdateBuildTypePollution()
     {
         int offsetGameTimes = UserData.buildMap.GetOffesetGameTimesByType((BuildType.Pollution));
-        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, 6);
+        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, (int)BuildType.Pollution);
         // Same cost rule, paid from natural.
         int minValue = sysBuildConfig.sysValue * (int)(GetTotalDayConsume());
         int buildNum = natural / minValue;
@@ -1522,7 +1522,7 @@ public class GameInfo
     public GameInfo UpdateBuildTypeMoney()
     {
         int offsetGameTimes = UserData.buildMap.GetOffesetGameTimesByType((BuildType.Money));
-        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, 7);
+        SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(offsetGameTimes, (int)BuildType.Money);
         // Same cost rule, paid from wealth.
         int minValue = sysBuildConfig.sysValue * (int)(GetTotalDayConsume());
         int buildNum = wealth / minValue;
@@ -1878,11 +1878,11 @@ public class GameInfo
     {
         if (num > 0)
         {
-            if (!UserData.tutorialInfo.IsDoneTutorial(8))
+            if (!UserData.tutorialInfo.IsDoneTutorial((int)TutorialTyep.Tutorial8))
             {
                 UICanvas.Instance.GetUIComponent<UIMain>().uiTutorial.Show(TutorialTyep.Tutorial8);
 
-                UserData.tutorialInfo.DoneTutorial(8);
+                UserData.tutorialInfo.DoneTutorial((int)TutorialTyep.Tutorial8);
             }
         }
 
@@ -2042,33 +2042,33 @@ public class GameInfo
         float startTime = UserData.gameInfo.GetCurGameTime() + time;
 
         string tipStr = UserData.buildMap.GetBuildChangeStr(addBuildNum1, expoList[0].type);
-        int startTime2 = Utility.FloatToInt_1000(startTime);
-        UITipCtrl.Tip(tipStr, TipType.Msg, null, null, startTime2);
+        int playtime = Utility.FloatToInt_1000(startTime);
+        UITipCtrl.Tip(tipStr, TipType.Msg, null, null, playtime);
 
         tipStr = UserData.buildMap.GetBuildChangeStr(addBuildNum2, expoList[1].type);
-        startTime2 = Utility.FloatToInt_1000(startTime);
-        UITipCtrl.Tip(tipStr, TipType.Msg, null, null, startTime2);
+        playtime = Utility.FloatToInt_1000(startTime);
+        UITipCtrl.Tip(tipStr, TipType.Msg, null, null, playtime);
 
         tipStr = "战争胜利!!";
-        startTime2 = Utility.FloatToInt_1000(startTime);
-        UITipCtrl.Tip(tipStr, TipType.Msg, null, null, startTime2);
+        playtime = Utility.FloatToInt_1000(startTime);
+        UITipCtrl.Tip(tipStr, TipType.Msg, null, null, playtime);
     }
 
     public int RandomAddBuild(int min, int max, int type)
     {
         // The int Random.Range excludes max, so 1..5 yields 1..4 buildings.
-        int rand2 = UnityEngine.Random.Range(min, max);
+        int buildNum = UnityEngine.Random.Range(min, max);
 
         SysBuildConfig sysBuildConfig = SysData.GetBuildConfigByGameTimesAndType(gameTimes, type);//用当前值 严格来说 这里是 对当前产值造成比率的增加才对
 
 
-        for (int i = 0; i < rand2; i++)
+        for (int i = 0; i < buildNum; i++)
         {
             Debug.Log(sysBuildConfig);
             UserData.buildMap.AddBuild(sysBuildConfig);
         }
 
-        return rand2;
+        return buildNum;
     }
 
     /// <summary>
@@ -2095,8 +2095,7 @@ public class GameInfo
             }
             else
             {
-                int retval = y.exponent.CompareTo(x.exponent);
-                return retval;
+                return y.exponent.CompareTo(x.exponent);
             }
         }
     }
@@ -2109,7 +2108,6 @@ public class GameInfo
     public string GetDayStr()
     {
         // 第?天/天
-        string temp = "第{0}天";
-        return string.Format(temp, gameDays);
+        return string.Format("第{0}天", gameDays);
     }
 }
