@@ -231,8 +231,7 @@ public class SignInfo
         float curFaith = UserData.gameInfo.faithNum;
         float maxFaith = UserData.gameInfo.maxFaithNum;
         // Divides as floats, so a zero maxFaithNum gives infinity or NaN and does not throw.
-        float per = curFaith / maxFaith;
-        return per;
+        return curFaith / maxFaith;
     }
 
     public System.Collections.Generic.List<int> CollectFaithNum(bool isPassive)
@@ -305,12 +304,12 @@ public class SignInfo
 
     int CountFaithCollectNum(bool isPassive)
     {
-        int num = FactoryManager.Instance.humenFactory.GetFiathHumenNum();
-        Debug.Log("获取信仰值" + num);
-        // Passive collection is num times the coefficient over 100, capped at 100. Active
+        int faithHumenNum = FactoryManager.Instance.humenFactory.GetFiathHumenNum();
+        Debug.Log("获取信仰值" + faithHumenNum);
+        // Passive collection is faithHumenNum times the coefficient over 100, capped at 100. Active
         // collection also multiplies by the bonus and divides by 10000, with no cap. For example,
         // 20 people at a coefficient of 50 give 10 passive.
-        int bonus = num * SysData.gameConfig.baseFaithCoefficient;
+        int bonus = faithHumenNum * SysData.gameConfig.baseFaithCoefficient;
         if (isPassive)
         {
             bonus /= 100;
@@ -341,17 +340,17 @@ public class SignInfo
         }
 
         int faithNum = UserData.gameInfo.faithNum;
-        bool flag = UserData.signInfo.IsUnLockFaithByName(signName);
+        bool isCanUse = UserData.signInfo.IsUnLockFaithByName(signName);
         if (Utility.IsEditor()) {
-            flag = true;
+            isCanUse = true;
         }
-        if (!flag)
+        if (!isCanUse)
         {
             // Assumes every name has an entry in the localization sign table; a missing one
             // throws.
             Dictionary<string, string> dic = Localization.text.signInfo[signName];
             UITipCtrl.Tip(string.Format(Localization.text.signTip_002, Utility.AddRichStr_Color(dic["signName"], dic["color"])));
-            return flag;
+            return isCanUse;
         }
 
         if (IsDebuffByName(signName))
@@ -369,7 +368,7 @@ public class SignInfo
         {
             if (!CheckLoveSignIsCanUse(signName))
             {
-                flag = false;
+                isCanUse = false;
             }
             else
             {
@@ -385,11 +384,11 @@ public class SignInfo
         }
         else
         {
-            flag = false;
+            isCanUse = false;
             Dictionary<string, string> dic = Localization.text.signInfo[signName];
             UITipCtrl.Tip(string.Format(Localization.text.signTip_001, Utility.AddRichStr_Color(dic["signName"], dic["color"])));
         }
-        return flag;
+        return isCanUse;
     }
 
     public void AddFaithTreasure()
@@ -424,20 +423,20 @@ public class SignInfo
         {
             return true;
         }
-        bool flag1 = UserData.gameInfo.HasLovePop();
-        bool flag2 = UserData.gameInfo.HasShowLovePop();
+        bool hasLovePop = UserData.gameInfo.HasLovePop();
+        bool hasShowLovePop = UserData.gameInfo.HasShowLovePop();
         // Both population checks must pass. The tip reports only the first one that fails.
-        if (flag1 && flag2)
+        if (hasLovePop && hasShowLovePop)
         {
             return true;
         }
         else
         {
-            if (!flag1)
+            if (!hasLovePop)
             {
                 UITipCtrl.Tip("人口不足,无法相爱");
             }
-            else if (!flag2)
+            else if (!hasShowLovePop)
             {
                 UITipCtrl.Tip("表现人口不足,无法相爱");
             }
@@ -447,39 +446,39 @@ public class SignInfo
 
     public bool IsDebuffByName(string signName)
     {
-        bool flag = false;
+        bool isDebuff = false;
         switch (signName)
         {
             // Checks in order night, wind, rain and stops at the first hit, so only one tip shows.
             case "love":
                 //迷乱之夜无法相爱
-                flag = UserData.skillMap.IsLove();
-                if (flag)
+                isDebuff = UserData.skillMap.IsLove();
+                if (isDebuff)
                 {
                     UITipCtrl.Tip("处于迷乱之夜，不能继续操作爱心神迹");
                 }
                 //龙卷风时无法相爱
-                if (!flag)
+                if (!isDebuff)
                 {
-                    flag = UserData.skillMap.IsWind();
-                    if (flag)
+                    isDebuff = UserData.skillMap.IsWind();
+                    if (isDebuff)
                     {
                         UITipCtrl.Tip("处于龙卷风中,不能继续操作爱心神迹");
                     }
                 }
                 //洪涝时无法相爱
-                if (!flag)
+                if (!isDebuff)
                 {
-                    flag = UserData.skillMap.IsRain();
-                    if (flag)
+                    isDebuff = UserData.skillMap.IsRain();
+                    if (isDebuff)
                     {
                         UITipCtrl.Tip("处于洪涝中,不能继续操作爱心神迹");
                     }
                 }
                 break;
             case "rain":
-                flag = UserData.skillMap.IsRain();
-                if (flag)
+                isDebuff = UserData.skillMap.IsRain();
+                if (isDebuff)
                 {
                     UITipCtrl.Tip("处于洪涝中,不能继续操作圆圈神迹");
                 }
@@ -490,27 +489,27 @@ public class SignInfo
             case "light":            
                 break;
             case "sound":
-                flag = UserData.skillMap.IsStrike();
-                if (flag)
+                isDebuff = UserData.skillMap.IsStrike();
+                if (isDebuff)
                 {
                     UITipCtrl.Tip("处于罢工中,不能继续操作三角神迹");
                 }
                 break;
             case "wind":
-                flag = UserData.skillMap.IsWind();
-                if (flag)
+                isDebuff = UserData.skillMap.IsWind();
+                if (isDebuff)
                 {
                     UITipCtrl.Tip("处于龙卷风中,不能继续操作 W 神迹");
                 }
                 break;
             case "gold":
-                flag = UserData.skillMap.IsGreed();
-                if (flag)
+                isDebuff = UserData.skillMap.IsGreed();
+                if (isDebuff)
                 {
                     UITipCtrl.Tip("处于贪婪中,不能继续操作箭头神迹");
                 }
                 break;
         }
-        return flag;
+        return isDebuff;
     }
 }
