@@ -58,15 +58,15 @@ public class AchievementMap
     //获得已完成的所有的
     public int GetAllDoneNum()
     {
-        int num = 0;
+        int doneNum = 0;
         foreach (var kv in mAchievementDic)
         {
             if (kv.Value.isDone)
             {
-                num++;
+                doneNum++;
             }
         }
-        return num;
+        return doneNum;
     }
 
     public AchievementInfo GetAchievementInfoById(int id)
@@ -216,8 +216,7 @@ public class AchievementMap
             {
                 return; 
             }
-            int num = UserData.buildMap.GetBuildNumBySysId(buildSysId);
-            ReplaceDoneNumById(achievementId, num);
+            ReplaceDoneNumById(achievementId, UserData.buildMap.GetBuildNumBySysId(buildSysId));
         }
     }
 
