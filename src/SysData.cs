@@ -244,8 +244,7 @@ public class SysData
             }
             else
             {
-                int retval = (y.id).CompareTo (x.id);
-                return retval;
+                return (y.id).CompareTo (x.id);
             }
 
         }
