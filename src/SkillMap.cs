@@ -140,9 +140,9 @@ public class SkillMap
         // Pressure state is reset before the skill table is reloaded from the system info JSON.
         // The reload replaces every SkillInfo, including negativeNum and endtime.
         TextAsset sysInfoText = Utility.Load<TextAsset>(Config.sysInfoPath);
-        JsonData m_FinalJson = JsonMapper.ToObject(sysInfoText.text);
+        JsonData sysInfoJson = JsonMapper.ToObject(sysInfoText.text);
         skillDic =
-            JsonMapper.ToObject<Dictionary<string,SkillInfo>>(m_FinalJson["allSysSkillList"].ToJson());
+            JsonMapper.ToObject<Dictionary<string,SkillInfo>>(sysInfoJson["allSysSkillList"].ToJson());
         // Must run after skillDic is loaded, because rewards change the freshly parsed values.
         AddAchievementAwards();
     }
@@ -215,8 +215,8 @@ public class SkillMap
     public bool OnNegLove()
     {
         string key = "love";
-        int num = UnityEngine.Random.Range(1, 4);
-        skillDic[key].negativeNum += num;
+        int addNum = UnityEngine.Random.Range(1, 4);
+        skillDic[key].negativeNum += addNum;
 
         int negNum = skillDic[key].negativeNum;
         int sysNegNum = skillDic[key].sysNegativeNum;
@@ -263,8 +263,8 @@ public class SkillMap
     {
         string key = "rain";
 
-        int num = UnityEngine.Random.Range(1, 4);
-        skillDic[key].negativeNum += num;
+        int addNum = UnityEngine.Random.Range(1, 4);
+        skillDic[key].negativeNum += addNum;
 
         // In the editor the rain value is forced to 15 whatever the random rise was. The water
         // added below still uses the random amount.
@@ -277,7 +277,7 @@ public class SkillMap
         int sysNegNum = skillDic[key].sysNegativeNum;
         // Water rises by the same random amount the pressure did. RedNegByNameAndNum lowers it
         // again when rain pressure decays.
-        WaterManager.AddWater(num);
+        WaterManager.AddWater(addNum);
         UILog.Debug("当前洪涝灾害值" + negNum, LogType.INFO);
 
         if (negNum >= sysNegNum)
@@ -334,8 +334,8 @@ public class SkillMap
     public void OnNegRay()
     {
         string key = "ray";
-        int num = UnityEngine.Random.Range(1, 4);
-        skillDic[key].negativeNum += num;
+        int addNum = UnityEngine.Random.Range(1, 4);
+        skillDic[key].negativeNum += addNum;
 
         int negNum = skillDic[key].negativeNum;
         int sysNegNum = skillDic[key].sysNegativeNum;
@@ -374,8 +374,8 @@ public class SkillMap
     public void OnNegLight()
     {
         string key = "light";
-        int num = UnityEngine.Random.Range(1, 4);
-        skillDic[key].negativeNum += num;
+        int addNum = UnityEngine.Random.Range(1, 4);
+        skillDic[key].negativeNum += addNum;
 
         int negNum = skillDic[key].negativeNum;
         int sysNegNum = skillDic[key].sysNegativeNum;
@@ -427,8 +427,8 @@ public class SkillMap
     public void OnNegSound()
     {
         string key = "sound";
-        int num = UnityEngine.Random.Range(1, 4);
-        skillDic[key].negativeNum += num;
+        int addNum = UnityEngine.Random.Range(1, 4);
+        skillDic[key].negativeNum += addNum;
 
         int negNum = skillDic[key].negativeNum;
         int sysNegNum = skillDic[key].sysNegativeNum;
@@ -452,8 +452,8 @@ public class SkillMap
     public void OnNegWind()
     {
         string key = "wind";
-        int num = UnityEngine.Random.Range(1, 4);
-        skillDic[key].negativeNum += num;
+        int addNum = UnityEngine.Random.Range(1, 4);
+        skillDic[key].negativeNum += addNum;
 
         // In the editor the wind value is forced to 15 after the random rise.
         if(Utility.IsEditor())
@@ -484,8 +484,8 @@ public class SkillMap
     public void OnNegGold()
     {
         string key = "gold";
-        int num = UnityEngine.Random.Range(1, 4);
-        skillDic[key].negativeNum += num;
+        int addNum = UnityEngine.Random.Range(1, 4);
+        skillDic[key].negativeNum += addNum;
 
         int negNum = skillDic[key].negativeNum;
         int sysNegNum = skillDic[key].sysNegativeNum;
@@ -587,8 +587,8 @@ public class SkillMap
 
         // Loses between 10 and 30 people through RedPopulationNum. The tip then stays up until the
         // skill ends.
-        int num = UserData.gameInfo.RedPopulationNum(10, 30, 0);
-        string title = "洪涝爆发,损失人口:" + num + "人";
+        int lossNum = UserData.gameInfo.RedPopulationNum(10, 30, 0);
+        string title = "洪涝爆发,损失人口:" + lossNum + "人";
         UITipCtrl.Tip(title, TipType.Msg, playtime: endTime);
     }
 
@@ -598,9 +598,9 @@ public class SkillMap
     /// </summary>
     public void OnHungerEvent()
     {
-        int num = UserData.gameInfo.GetRemainPopNum();
-        UITipCtrl.Tip("饥饿爆发,损失人口:" + num + "人", TipType.Msg);
-        UserData.gameInfo.UpdatePopulationNum(-num);
+        int lossNum = UserData.gameInfo.GetRemainPopNum();
+        UITipCtrl.Tip("饥饿爆发,损失人口:" + lossNum + "人", TipType.Msg);
+        UserData.gameInfo.UpdatePopulationNum(-lossNum);
     }
 
     //暴乱
@@ -619,8 +619,8 @@ public class SkillMap
 
         // Population loss uses the riot min and max, and effectNum is passed as the reduction.
         // Achievement "redLoss" rewards add to effectNum in AddAchievementAwards.
-        int num = UserData.gameInfo.RedPopulationNum(skillDic[key].minEffectNum, skillDic[key].maxEffectNum, skillDic[key].effectNum);
-        UITipCtrl.Tip("自相残杀,损失人口:" + num + "人", TipType.Msg);
+        int lossNum = UserData.gameInfo.RedPopulationNum(skillDic[key].minEffectNum, skillDic[key].maxEffectNum, skillDic[key].effectNum);
+        UITipCtrl.Tip("自相残杀,损失人口:" + lossNum + "人", TipType.Msg);
         UserData.buildMap.RandomRedBuild(5, 15, skillDic[key].effectNum);
     }
 
@@ -650,10 +650,10 @@ public class SkillMap
     {
         if (isUpdatePlagueTog)
         {
-            float endTime = Utility.Int_1000ToFloat(preUpdatePlaguetime);
+            float lastUpdateTime = Utility.Int_1000ToFloat(preUpdatePlaguetime);
             // Uses the last update time, not the start, so each 5-second step measures from the
             // step before.
-            if (time >= endTime + plagueDuration)
+            if (time >= lastUpdateTime + plagueDuration)
             {
                 preUpdatePlaguetime = Utility.FloatToInt_1000(time);
 
@@ -707,8 +707,8 @@ public class SkillMap
     public void OnDiseaseEvent()
     {
         string key = "light";
-        int num = UserData.gameInfo.RedPopulationNum(skillDic[key].minEffectNum, skillDic[key].maxEffectNum,0);
-        UITipCtrl.Tip("疾病爆发,损失人口:" + num + "人", TipType.Msg);
+        int lossNum = UserData.gameInfo.RedPopulationNum(skillDic[key].minEffectNum, skillDic[key].maxEffectNum,0);
+        UITipCtrl.Tip("疾病爆发,损失人口:" + lossNum + "人", TipType.Msg);
     }
 
     void OnSoundEvent()
@@ -751,8 +751,8 @@ public class SkillMap
         buildMap.RandomRedBuild(redCount, redSetNum, 0, endTime);
 
         // Storms cost 5 to 10 people.
-        int num = UserData.gameInfo.RedPopulationNum(5, 10, 0);
-        string title = "风暴出现,损失人口:" + num + "人";
+        int lossNum = UserData.gameInfo.RedPopulationNum(5, 10, 0);
+        string title = "风暴出现,损失人口:" + lossNum + "人";
         UITipCtrl.Tip(title, TipType.Msg, playtime: endTime);
 
         ParticleManager.PlayTornado();
@@ -845,8 +845,8 @@ public class SkillMap
         }
 
 
-        float endTime = Utility.Int_1000ToFloat(preUpdateBeasttime);
-        if (time >= endTime + 10f)
+        float lastUpdateTime = Utility.Int_1000ToFloat(preUpdateBeasttime);
+        if (time >= lastUpdateTime + 10f)
         {
             preUpdateBeasttime = Utility.FloatToInt_1000(time);
             onBeastEvent();
@@ -861,11 +861,11 @@ public class SkillMap
         if (beastNum >= 6)
         {
             isBeast = true;
-            int num = UnityEngine.Random.Range(5, 11);
+            int lossNum = UnityEngine.Random.Range(5, 11);
             UITipCtrl.Tip("繁茂的自然环境，野兽经常在附近出现。", TipType.Msg);
-            UITipCtrl.Tip("野兽出没,损失人口:" + num + "人", TipType.Msg);
+            UITipCtrl.Tip("野兽出没,损失人口:" + lossNum + "人", TipType.Msg);
                 
-            UserData.gameInfo.UpdatePopulationNum(-num);
+            UserData.gameInfo.UpdatePopulationNum(-lossNum);
         }
     }
 
@@ -899,8 +899,8 @@ public class SkillMap
         }
         if (isUpdateInfestationTog)
         {
-            float endTime = Utility.Int_1000ToFloat(preUpdatetime);
-            if (time >= endTime + 10f)
+            float lastUpdateTime = Utility.Int_1000ToFloat(preUpdatetime);
+            if (time >= lastUpdateTime + 10f)
             {
                 preUpdatetime = Utility.FloatToInt_1000(time);
                 OnInfestationEvent();
@@ -912,8 +912,8 @@ public class SkillMap
     {
         // Only ticks where the food exponent is above 0.75 are counted. The sixth counted tick
         // starts the infestation.
-        float MedicalExponent = UserData.gameInfo.GetFoodExponent(true);
-        if (MedicalExponent > 0.75f)
+        float foodExponent = UserData.gameInfo.GetFoodExponent(true);
+        if (foodExponent > 0.75f)
         {
             infestationNum++;
         }
@@ -1070,11 +1070,11 @@ public class SkillMap
             float totalRatio = 0.4F;
             float standardLine = 0.4F;
             calcHungerTimes++;
-            float istExponent = UserData.gameInfo.GetFoodExponent(true);
-            if (istExponent < standardLine)
+            float foodExponent = UserData.gameInfo.GetFoodExponent(true);
+            if (foodExponent < standardLine)
             {
                 float calcNum = 0;
-                calcNum = (standardLine - istExponent) * (0.5f / totalRatio) * 2;
+                calcNum = (standardLine - foodExponent) * (0.5f / totalRatio) * 2;
                 if (calcNum < 0)
                 {
                     calcNum = 0;
@@ -1395,15 +1395,15 @@ public class SkillMap
             case "love":
                 break;
             case "rain":
-                float istExponent = UserData.gameInfo.GetFoodExponent(true);
-                if (istExponent > indexLine)
+                float foodExponent = UserData.gameInfo.GetFoodExponent(true);
+                if (foodExponent > indexLine)
                 {
                     return;
                 }
                 break;
             case "wind":
-                float articleExponent = UserData.gameInfo.GetPollutionExponent(true);
-                if (articleExponent > indexLine)
+                float pollutionExponent = UserData.gameInfo.GetPollutionExponent(true);
+                if (pollutionExponent > indexLine)
                 {
                     return;
                 }
@@ -1628,14 +1628,14 @@ public class SkillMap
 
     public int GetSkillNegativeNum(string key)
     {
-        int num = 0;
+        int negNum = 0;
         if(skillDic.ContainsKey(key))
         {
-            num = skillDic[key].negativeNum;
+            negNum = skillDic[key].negativeNum;
         }
 
-        Debug.Log(key + num);
-        return num;
+        Debug.Log(key + negNum);
+        return negNum;
     }
 
     public float GetSkillEndtime(string name)
