@@ -577,13 +577,12 @@ public class SkillMap
 
         ThreatManager.Instance.OnFlood();
 
-        BuildMap buildMap = UserData.buildMap;
         int redCount = 5;
         int redSetNum = 15;
         int endTime = skillDic[key].endtime;
         // Damages buildings using the fixed counts 5 and 15. Damage lasts until the rain skill's
         // end time.
-        buildMap.RandomRedBuild(redCount, redSetNum, 0, endTime);
+        UserData.buildMap.RandomRedBuild(redCount, redSetNum, 0, endTime);
 
         // Loses between 10 and 30 people through RedPopulationNum. The tip then stays up until the
         // skill ends.
@@ -683,7 +682,7 @@ public class SkillMap
                     isUpdatePlagueTog = false;
                     if (plagueRadio > 0 && plagueRadio <= 100)
                     {
-                        float plagueNum = (float)UserData.gameInfo.populationNum * (float)plagueRadio / 100F;
+                        float plagueNum = (float)UserData.gameInfo.populationNum * plagueRadio / 100F;
                         int plagueNumInt = (int)plagueNum;
                         UserData.gameInfo.UpdatePopulationNum(-plagueNumInt);
                         UITipCtrl.Tip("瘟疫死亡" + plagueNumInt + "人", TipType.Msg);
@@ -695,7 +694,7 @@ public class SkillMap
                 }
 
                 // The ratio is passed in the range 0 to 1, for example 80 becomes 0.8.
-                FactoryManager.Instance.humenFactory.OnPlagueValueChange((float)plagueRadio / 100F);
+                FactoryManager.Instance.humenFactory.OnPlagueValueChange(plagueRadio / 100F);
             }
         }
     }
@@ -721,8 +720,7 @@ public class SkillMap
         UISkills.ShowSkill((int)SkillName.sound, 1);
         UserData.achievementMap.OnSkillEventUpdateAchievementMap((int)SkillName.sound);
         //x%的随机值
-        int num = UnityEngine.Random.Range(skillDic[key].minEffectNum, skillDic[key].maxEffectNum + 1);
-        skillDic[key].effectNum = num;
+        skillDic[key].effectNum = UnityEngine.Random.Range(skillDic[key].minEffectNum, skillDic[key].maxEffectNum + 1);
 
         // Food and economy listeners are told to recompute now that the strike percentage has
         // changed.
@@ -742,13 +740,12 @@ public class SkillMap
 
         ThreatManager.Instance.OnTornado();
 
-        BuildMap buildMap = UserData.buildMap;
         int redCount = 3;
         int redSetNum = 10;
         int endTime = skillDic[key].endtime;
         // Storms damage fewer buildings than floods: counts 3 and 10, lasting until the wind skill
         // ends.
-        buildMap.RandomRedBuild(redCount, redSetNum, 0, endTime);
+        UserData.buildMap.RandomRedBuild(redCount, redSetNum, 0, endTime);
 
         // Storms cost 5 to 10 people.
         int lossNum = UserData.gameInfo.RedPopulationNum(5, 10, 0);
@@ -771,8 +768,7 @@ public class SkillMap
         // before the pressure restarts.
         isShowNegGold = false;
         //x%的随机值
-        int num = UnityEngine.Random.Range(skillDic[key].minEffectNum, skillDic[key].maxEffectNum + 1);
-        skillDic[key].effectNum = num;
+        skillDic[key].effectNum = UnityEngine.Random.Range(skillDic[key].minEffectNum, skillDic[key].maxEffectNum + 1);
 
         NotiCenter.DispatchEvent(NCEvent.FoodChangeEvent, null);
         NotiCenter.DispatchEvent(NCEvent.EconomicChangeEvent, null);
