@@ -256,9 +256,9 @@ public class BuildMap
             {
                 // The result of Remove is checked so a building is promoted to built only once,
                 // even if it was already taken out of constructList.
-                bool ret = this.constructList.Remove(buildInfo);
+                bool removed = this.constructList.Remove(buildInfo);
 
-                if (ret != false)
+                if (removed != false)
                 {
                     AddBuildInBuild(buildInfo);
                     FactoryManager.Instance.HideBuildGlassByTypeAndId(buildInfo.type, buildInfo.id);
