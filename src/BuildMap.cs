@@ -456,8 +456,7 @@ public class BuildMap
         allNum += GetBuildNumByTypeAndList(type, this.planeList);
         allNum += GetBuildNumByTypeAndList(type, this.constructList);
 
-        int num = this.buildNumMap.ContainsKey(type.ToString()) ? this.buildNumMap[type.ToString()] : 0;
-        allNum += num;
+        allNum += this.buildNumMap.ContainsKey(type.ToString()) ? this.buildNumMap[type.ToString()] : 0;
 
         return allNum;
     }
@@ -1194,7 +1193,7 @@ public class EndingInfo
         // A death ratio of 20% or more of the population triggers the plague, e.g. 25 deaths in
         // 100 people gives 0.25. popNum is the divisor; zero yields Infinity or NaN instead of
         // throwing, and NaN (no one died of no one) counts as too small.
-        float percent = (float)Mathf.Abs(dieNum) / (float)popNum;
+        float percent = (float)Mathf.Abs(dieNum) / popNum;
         if(percent < 0.2f || float.IsNaN(percent))
         {
             return;
