@@ -615,43 +615,43 @@ public class BuildMap
         // removal order.
         if (lowBuildRemoveNum_1 > 0)
         {
-            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_1, 1);
+            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_1, (int)BuildType.Live);
 
             UITipCtrl.Tip(removeStr, TipType.Msg, null, null, tipPlaytime);
         }
         if (lowBuildRemoveNum_7 > 0)
         {
-            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_7, 7);
+            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_7, (int)BuildType.Money);
 
             UITipCtrl.Tip(removeStr, TipType.Msg, null, null, tipPlaytime);
         }
         if (lowBuildRemoveNum_6 > 0)
         {
-            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_6, 6);
+            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_6, (int)BuildType.Pollution);
 
             UITipCtrl.Tip(removeStr, TipType.Msg, null, null, tipPlaytime);
         }
         if (lowBuildRemoveNum_3 > 0)
         {
-            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_3, 3);
+            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_3, (int)BuildType.War);
 
             UITipCtrl.Tip(removeStr, TipType.Msg, null, null, tipPlaytime);
         }
         if (lowBuildRemoveNum_4 > 0)
         {
-            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_4, 4);
+            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_4, (int)BuildType.Medical);
 
             UITipCtrl.Tip(removeStr, TipType.Msg, null, null, tipPlaytime);
         }
         if (lowBuildRemoveNum_2 > 0)
         {
-            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_2, 2);
+            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_2, (int)BuildType.Food);
 
             UITipCtrl.Tip(removeStr, TipType.Msg, null, null, tipPlaytime);
         }
         if (lowBuildRemoveNum_5 > 0)
         {
-            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_5, 5);
+            string removeStr = GetBuildChangeStr(-lowBuildRemoveNum_5, (int)BuildType.Culture);
 
             UITipCtrl.Tip(removeStr, TipType.Msg, null, null, tipPlaytime);
         }
@@ -1203,7 +1203,7 @@ public class EndingInfo
         this.isPre_Plague = true;
         UserData.historyMap.UnLockById(108);
         UITipCtrl.Tip("触发瘟疫");
-        UserData.achievementMap.OnSkillEventUpdateAchievementMap(3);
+        UserData.achievementMap.OnSkillEventUpdateAchievementMap((int)SkillName.light);
         UserData.skillMap.OnLightEvent();
 
         ParticleManager.instance.ShowPlague();
