@@ -89,7 +89,7 @@ public class Load : MonoBehaviour {
         PoolerManager.Instance.CreatePool(ThreatManager.WolfPoolName, PrefabManager.Instance.GetPrefab(ThreatManager.WolfPoolName));
         PoolerManager.Instance.CreatePool(ThreatManager.NubiansPoolName, PrefabManager.Instance.GetPrefab(ThreatManager.NubiansPoolName));
         PoolerManager.Instance.CreatePool(ThreatManager.HunsPoolName, PrefabManager.Instance.GetPrefab(ThreatManager.HunsPoolName));
-        PoolerManager.Instance.CreatePool(ThreatManager.DYZPoolName, PrefabManager.Instance.GetPrefab(ThreatManager.DYZPoolName));
+        PoolerManager.Instance.CreatePool(ThreatManager.GermansPoolName, PrefabManager.Instance.GetPrefab(ThreatManager.GermansPoolName));
         PoolerManager.Instance.CreatePool(ThreatManager.TerroristPoolName, PrefabManager.Instance.GetPrefab(ThreatManager.TerroristPoolName));
 
         PoolerManager.Instance.CreatePool(WaterManager.waterPool, PrefabManager.Instance.GetPrefab(WaterManager.waterPrefabName));

@@ -143,7 +143,7 @@ public class Threat : MonoBehaviour
                 navMeshAgent.speed = 3;
                 break;
             case 4:
-                data.modelPoolName = ThreatManager.DYZPoolName;
+                data.modelPoolName = ThreatManager.GermansPoolName;
                 navMeshAgent.speed = 3;
                 break;
             case 5:
@@ -430,7 +430,7 @@ public class Threat : MonoBehaviour
                 PoolerManager.Instance.PutPoolObj(ThreatManager.HunsPoolName, curModel);
                 break;
             case "威胁_德意志":
-                PoolerManager.Instance.PutPoolObj(ThreatManager.DYZPoolName, curModel);
+                PoolerManager.Instance.PutPoolObj(ThreatManager.GermansPoolName, curModel);
                 break;
             case "威胁_恐怖分子":
                 PoolerManager.Instance.PutPoolObj(ThreatManager.TerroristPoolName, curModel);

@@ -26,7 +26,7 @@ public class ThreatManager : MonoBehaviour
 
     public static string HunsPoolName { get { return "威胁_匈奴"; } }
 
-    public static string DYZPoolName { get { return "威胁_德意志"; } }
+    public static string GermansPoolName { get { return "威胁_德意志"; } }
 
     public static string TerroristPoolName { get { return "威胁_恐怖分子"; } }
 

@@ -12,7 +12,7 @@ public static class ThreatViews
         foreach (string name in new string[]
         {
             ThreatManager.WolfPoolName, ThreatManager.NubiansPoolName, ThreatManager.HunsPoolName,
-            ThreatManager.DYZPoolName, ThreatManager.TerroristPoolName
+            ThreatManager.GermansPoolName, ThreatManager.TerroristPoolName
         })
         {
             Views.Prefab(name, () => ModelPrefab(name));
