@@ -71,7 +71,7 @@ public class ThreatManager : MonoBehaviour
         //触发威胁
         //狼，努比亚人，匈奴，德志，恐怖分子
         AudioManager.Instance.PlayBad(0);
-        int num = 0;
+        int threatNum = 0;
         // In the editor the resist check is forced to fail and killNum to 10, so the attack path
         // can be tested.
         bool isWin = UserData.gameInfo.IsResistSucceed();
@@ -82,7 +82,7 @@ public class ThreatManager : MonoBehaviour
         if (isWin)
         {
             killNum = 0;
-            num = Random.Range(2, 5);
+            threatNum = Random.Range(2, 5);
         }
         else {
             killNum = UserData.gameInfo.GetRedPopulationNum();
@@ -95,21 +95,21 @@ public class ThreatManager : MonoBehaviour
             int redIconZ = UserData.gameInfo.GetDisplayHumenNumByValue(curPopulationNum - killNum);
             // Threat count is how many displayed people icons the loss removes, clamped to 1..5,
             // and at least 2 if more than one person dies.
-            num = curIconZ - redIconZ;
-            if (num <= 1)
+            threatNum = curIconZ - redIconZ;
+            if (threatNum <= 1)
             {
-                num = 1;
+                threatNum = 1;
                 if (killNum > 1)
                 {
-                    num = 2;
+                    threatNum = 2;
                 }
-            } else if (num > 5)
+            } else if (threatNum > 5)
             {
-                num = 5;
+                threatNum = 5;
             }
         }
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < threatNum; i++)
         {
             GameObject go = PoolerManager.Instance.GetPoolObj(ThreatPoolName);
             go.transform.SetParent(threatTrans);
@@ -119,7 +119,7 @@ public class ThreatManager : MonoBehaviour
             {
                 // Kills are split with integer division, so a remainder is lost: killNum 7 over 2
                 // threats gives 3 each.
-                threat.Show(killNum / num);
+                threat.Show(killNum / threatNum);
             } else
             {
                 threat.OnlyShow();
@@ -156,8 +156,7 @@ public class ThreatManager : MonoBehaviour
     //随机获取线路的一个开始点
     public Vector3 GetThreatPos()
     {
-        int position = Random.Range(0, posList.Length);
-        return posList[position].localPosition;
+        return posList[Random.Range(0, posList.Length)].localPosition;
     }
 
     /// <summary>
