@@ -187,10 +187,10 @@ public class Threat : MonoBehaviour
             return;
         }
 
-        if (!UserData.tutorialInfo.IsDoneTutorial(10) && Vector3.Distance(transform.position, Vector3.zero) < 10)
+        if (!UserData.tutorialInfo.IsDoneTutorial((int)TutorialTyep.Tutorial10) && Vector3.Distance(transform.position, Vector3.zero) < 10)
         {
             UICanvas.Instance.GetUIComponent<UIMain>().uiTutorial.Show(TutorialTyep.Tutorial10);
-            UserData.tutorialInfo.DoneTutorial(10);
+            UserData.tutorialInfo.DoneTutorial((int)TutorialTyep.Tutorial10);
         }
 
         if (isOnlyShow)
