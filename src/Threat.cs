@@ -19,7 +19,7 @@ public class Threat : MonoBehaviour
 
     public NavMeshAgent navMeshAgent;
 
-    private Humen skillTarget;
+    private Humen target;
 
     private float lockDuration = 0.5f;
 
@@ -170,9 +170,9 @@ public class Threat : MonoBehaviour
 
     private void CheckHumen()
     {
-        if (skillTarget == null)
+        if (target == null)
         {
-            skillTarget = FactoryManager.Instance.humenFactory.GetLockHumen();
+            target = FactoryManager.Instance.humenFactory.GetLockHumen();
         }
     }
 
@@ -253,27 +253,27 @@ public class Threat : MonoBehaviour
 
     private void SetDestination()
     {
-        if (skillTarget == null)
+        if (target == null)
         {
             return;
         }
         UpdateAni(TBehaviour.Run);
-        navMeshAgent.SetDestination(skillTarget.GetCurGo().transform.position);
+        navMeshAgent.SetDestination(target.GetCurGo().transform.position);
     }
 
     //检测与目标的距离
     private void CheckDistance()
     {
-        if (skillTarget == null)
+        if (target == null)
         {
             return;
         }
         // A target that already died is dropped so a new one is locked on the next refresh.
-        if (Vector3.Distance(transform.position, skillTarget.GetCurGo().transform.position)  < 0.5f)
+        if (Vector3.Distance(transform.position, target.GetCurGo().transform.position)  < 0.5f)
         {
-            if (skillTarget.isDie)
+            if (target.isDie)
             {
-                skillTarget = null;
+                target = null;
                 return;
             }
             //击杀人
@@ -281,9 +281,9 @@ public class Threat : MonoBehaviour
             isKilled = true;
             time = 0;
             UpdateAni(TBehaviour.Kill);
-            FactoryManager.Instance.humenFactory.RemoveHumen(skillTarget);
-            skillTarget.OnDie();
-            skillTarget = null;
+            FactoryManager.Instance.humenFactory.RemoveHumen(target);
+            target.OnDie();
+            target = null;
             data.killNum = 0;
             PlayHitSE();
             UserData.gameInfo.threatDataList.Remove(data);
@@ -347,9 +347,9 @@ public class Threat : MonoBehaviour
     /// </summary>
     public void Die()
     {
-        if (skillTarget && !skillTarget.isDie)
+        if (target && !target.isDie)
         {
-            skillTarget.isLock = false;
+            target.isLock = false;
         }
         UserData.gameInfo.threatDataList.Remove(data);
         ParticleManager.ShowThreatRay(transform.position);
@@ -385,7 +385,7 @@ public class Threat : MonoBehaviour
     {
         transform.DOKill();
         curModel.transform.DOKill();
-        skillTarget = null;
+        target = null;
         isOnlyShow = false;
         isUsing = false;
         isKilled = false;
