@@ -83,11 +83,11 @@ public class HumenFactory : MonoBehaviour
         for (int i = 0; i < humenDatas.Count; i++)
         {
             //读取已经有情侣的Data
-            GameObject obj = PoolerManager.Instance.GetPoolObj(humenPooleName);
+            GameObject go = PoolerManager.Instance.GetPoolObj(humenPooleName);
             humenNum++;
-            obj.name = humenNum.ToString();
-            obj.transform.SetParent(rotaryTable.transform);
-            Humen humen = obj.GetComponent<Humen>().SetData(humenDatas[i]).UpdateLoveLayer(loveLayer.transform).UpdateModel();
+            go.name = humenNum.ToString();
+            go.transform.SetParent(rotaryTable.transform);
+            Humen humen = go.GetComponent<Humen>().SetData(humenDatas[i]).UpdateLoveLayer(loveLayer.transform).UpdateModel();
             humenList.Add(humen);
         }
 
@@ -165,7 +165,7 @@ public class HumenFactory : MonoBehaviour
     private void OnHumenDieEvent(JsonData data)
     {
         //进死亡处理  
-        int saveNum = (int)data["changeNum"];  //本次伤害值
+        int changeNum = (int)data["changeNum"];  //本次伤害值
         int dieType = (int)data["dieType"];    //当前延迟类型
 
         int displayHumenNum = UserData.gameInfo.GetDisplayHumenNum(false);
@@ -178,7 +178,7 @@ public class HumenFactory : MonoBehaviour
         {
             delNum = 1;       
         }
-        if (saveNum == 0)
+        if (changeNum == 0)
         {
             delNum = 0;
         }
@@ -210,12 +210,12 @@ public class HumenFactory : MonoBehaviour
     /// </summary>
     public Humen AddHumen()
     {
-        GameObject obj = PoolerManager.Instance.GetPoolObj(humenPooleName);
+        GameObject go = PoolerManager.Instance.GetPoolObj(humenPooleName);
         humenNum++;
-        obj.name = humenNum.ToString();
-        obj.transform.SetParent(rotaryTable.transform);
+        go.name = humenNum.ToString();
+        go.transform.SetParent(rotaryTable.transform);
 
-        Humen humen = obj.GetComponent<Humen>().SetData(new HumenData()).
+        Humen humen = go.GetComponent<Humen>().SetData(new HumenData()).
             UpdateLoveLayer(loveLayer.transform).UpdateModel().SetPositionAndRotation().
             UpdateAni(normalizedTime);
 
@@ -369,10 +369,10 @@ public class HumenFactory : MonoBehaviour
         }
 
         int showNum = (int)data["displayNum"];
-        int num = (int)data["fallInLoveNum"];
+        int fallInLoveNum = (int)data["fallInLoveNum"];
         int id = (int)data["id"];
 
-        List<Humen> havePairHumenList = new List<Humen>();
+        List<Humen> unpairedHumenList = new List<Humen>();
         int count = humenList.Count;
         for (int i = 0; i < count; i++)
         {
@@ -383,33 +383,33 @@ public class HumenFactory : MonoBehaviour
             }
             if (!humen.IsFallInLove())
             {
-                havePairHumenList.Add(humen);
+                unpairedHumenList.Add(humen);
             }
         }
 
         //打乱humen顺序
-        for (int i = havePairHumenList.Count - 1; i >= 0; i--)
+        for (int i = unpairedHumenList.Count - 1; i >= 0; i--)
         {
             if (i == 0)
             {
                 continue;
             }
             int rand = UnityEngine.Random.Range(0, i);
-            Humen temp = havePairHumenList[i];
-            havePairHumenList[i] = havePairHumenList[rand];
-            havePairHumenList[rand] = temp;
+            Humen temp = unpairedHumenList[i];
+            unpairedHumenList[i] = unpairedHumenList[rand];
+            unpairedHumenList[rand] = temp;
         }
 
         //保证情侣绑定
-        havePairHumenList[0].SetLoveObject(havePairHumenList[1]);
-        havePairHumenList[1].SetLoveObject(havePairHumenList[0]);
+        unpairedHumenList[0].SetLoveObject(unpairedHumenList[1]);
+        unpairedHumenList[1].SetLoveObject(unpairedHumenList[0]);
 
         List<Humen> fallInLoveHumenList = new List<Humen>();
-        fallInLoveHumenList.Add(havePairHumenList[0]);
+        fallInLoveHumenList.Add(unpairedHumenList[0]);
 
         int place = humenPos.GetPlace();
         // Both partners share one slot and id, taking roles 1 and 2.
-        havePairHumenList[0].FallInLove(humenPos.Get(place), 1, place, id).GetLoveObject().FallInLove(humenPos.Get(place), 2, place, id);
+        unpairedHumenList[0].FallInLove(humenPos.Get(place), 1, place, id).GetLoveObject().FallInLove(humenPos.Get(place), 2, place, id);
     }
 
     /// <summary>
@@ -900,19 +900,19 @@ public class HumenPos : MonoBehaviour
     /// </summary>
     public int GetPlace()
     {
-        List<int> temp = new List<int>();
+        List<int> freePlaces = new List<int>();
         for (int i = 0; i < humenPos.Length; i++)
         {
             if (humenPos[i].gameObject.activeSelf)
             {
                 continue;
             }
-            temp.Add(i);
+            freePlaces.Add(i);
         }
-        int randIndex = UnityEngine.Random.Range(0, temp.Count);
-        if (randIndex < temp.Count)
+        int randIndex = UnityEngine.Random.Range(0, freePlaces.Count);
+        if (randIndex < freePlaces.Count)
         {
-            randIndex = temp[randIndex];
+            randIndex = freePlaces[randIndex];
         }
         humenPos[randIndex].gameObject.SetActive(true);
         return randIndex;
