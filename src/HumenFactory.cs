@@ -362,10 +362,10 @@ public class HumenFactory : MonoBehaviour
     public void OnFallInLove(JsonData data)
     {
         // The tutorial tip shows once, then the step is marked done.
-        if (!UserData.tutorialInfo.IsDoneTutorial(1))
+        if (!UserData.tutorialInfo.IsDoneTutorial((int)TutorialTyep.Tutorial1))
         {
             UITipCtrl.Tip("看，他们相爱了，不久新的生命将诞生", TipType.Msg);
-            UserData.tutorialInfo.DoneTutorial(1);
+            UserData.tutorialInfo.DoneTutorial((int)TutorialTyep.Tutorial1);
         }
 
         int showNum = (int)data["displayNum"];
