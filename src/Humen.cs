@@ -808,12 +808,12 @@ public class Humen : MonoBehaviour
                     navMeshAgent.isStopped = false;
                 }
                 floodMovetime = 0f;
-                Vector3 temp = modelParent.transform.position;
+                Vector3 targetPos = modelParent.transform.position;
                 float x = Random.Range(-5f, 5f);
                 float z = Random.Range(-5f, 5f);
-                temp.x += x;
-                temp.z += z;
-                navMeshAgent.SetDestination(temp);
+                targetPos.x += x;
+                targetPos.z += z;
+                navMeshAgent.SetDestination(targetPos);
             }  
         }
     }
