@@ -20,7 +20,7 @@ public class Humen : MonoBehaviour
     [HideInInspector]
      public bool isReadyDoKiss;
     [HideInInspector]
-     public int negative = -1;
+     public int negative = (int)HumenNegative.None;
     [HideInInspector]
      public bool isBack;
 
@@ -320,7 +320,7 @@ public class Humen : MonoBehaviour
         floodMovetime = 0f;
         data.sex = 0;
         data.placeIndex = 0;
-        negative = -1;
+        negative = (int)HumenNegative.None;
         data.isFallInLove = false;
         data.isCheckLovePos = false;
         data.isCheckZorePos = false;
@@ -904,11 +904,11 @@ public class Humen : MonoBehaviour
         });
 
         // A debuff slot held by this person is freed so the factory can give it to someone else.
-        if (negative!=-1)
+        if (negative!=(int)HumenNegative.None)
         {
             FactoryManager.Instance.humenFactory.FreshHumenNegative(negative);
             HideNegative();
-            negative = -1;
+            negative = (int)HumenNegative.None;
         }
         FactoryManager.Instance.humenFactory.OnHumenDieReAddHumen(this.transform);
         FactoryManager.Instance.humenFactory.SetHumenPosition(false,false);
@@ -1041,11 +1041,11 @@ public class Humen : MonoBehaviour
     public void ShowNegative(int type)
     {
         Debug.Log("ShowNegative :"+type);
-        if (type == 1)
+        if (type == (int)Negative.AntiRain)
         {
             ShowRainNeg();
         } 
-        else if (type == 3)
+        else if (type == (int)Negative.AntiLight)
         {
             ShowLightNeg();
         }
@@ -1124,15 +1124,15 @@ public class Humen : MonoBehaviour
     public void HideNegative()
     {
         Debug.Log("HideNegative :" + negative);
-        if (negative == 1)
+        if (negative == (int)Negative.AntiRain)
         {
             HideRainNeg();
         }
-        else if (negative == 3)
+        else if (negative == (int)Negative.AntiLight)
         {
             HideLightNeg();
         }
-        negative = -1;
+        negative = (int)HumenNegative.None;
         humenModel.SetShadowCastingMode(true);
         for (int i = 0; i < negatives.Length; i++)
         {
