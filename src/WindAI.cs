@@ -41,9 +41,9 @@ public class WindAI : MonoBehaviour
         float startZ = Random.Range(8f, 10f);
         float targetX = Random.Range(10f, 15f);
         float targetZ = Random.Range(8f, 10f);
-        int v = Random.Range(0, 2);
-        int v2 = Random.Range(0, 2);
-        if (v == 0)
+        int xSide = Random.Range(0, 2);
+        int zSide = Random.Range(0, 2);
+        if (xSide == 0)
         {
             startX *= -1;
         }
@@ -51,7 +51,7 @@ public class WindAI : MonoBehaviour
             targetX *= -1; 
         }
 
-        if (v2 == 0)
+        if (zSide == 0)
         {
             startZ *= -1;
         }
