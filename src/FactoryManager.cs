@@ -288,11 +288,11 @@ public class FactoryManager : MonoBehaviour {
         Debug.Log("建筑信息发生变化" + state);
         Build build = HasBuildById(type, id);
         if (build != null) {
-            if (state == 1) {
+            if (state == (int)BuildState.SeedPlant) {
                 int curValue = (int)data["curValue"];
                 Debug.Log("计划变更 curValue" + curValue);
                 build.UpdatePlaneCurValue(curValue);
-            } else if (state == 2) {
+            } else if (state == (int)BuildState.Builded) {
                 Debug.Log("建造状态变更 state" + state);
                 build.UpdateBuildState(state);
             }
@@ -314,21 +314,21 @@ public class FactoryManager : MonoBehaviour {
         } else {
             // When the cap is full, only state 2 reuses a shown build. It takes the first one that
             // is not building, or else the first in the list.
-            if (state != 2) {
+            if (state != (int)BuildState.Builded) {
                 return;
             }
             List<Build> buildList = mBuildMap[type];
-            bool hasRandomBuild = false;
+            bool hasIdleBuild = false;
             for (int i = 0; i < buildList.Count; i++) {
                 if (buildList[i].IsBuilding()) {
                     continue;
                 }
                 build = buildList[i];
-                hasRandomBuild = true;
+                hasIdleBuild = true;
                 Debug.Log("开启建筑" + i);
                 break;
             }
-            if (hasRandomBuild == false && buildList.Count > 0) {
+            if (hasIdleBuild == false && buildList.Count > 0) {
                 build = buildList[0];
             }
             if (build) {
