@@ -51,12 +51,12 @@ public class MateralManager : MonoBehaviour
     }
     private Material GetSource(string name)
     {
-        Material temp = null;
+        Material material = null;
         if (mSourceDic.ContainsKey(name))
         {
-            temp = mSourceDic[name];
+            material = mSourceDic[name];
         }
-        return temp;
+        return material;
     }
     /// <summary>
     /// 通过名字获取Material
