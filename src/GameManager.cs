@@ -92,10 +92,10 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public GameManager LoadPooler()
     {
-        GameObject temp = new GameObject(typeof(PoolerManager).FullName);
-        temp.transform.SetParent(this.transform);
-        mPoolerManager = temp.AddComponent<PoolerManager>();
-        mPoolerManager.SetPooler(temp);
+        GameObject poolerGo = new GameObject(typeof(PoolerManager).FullName);
+        poolerGo.transform.SetParent(this.transform);
+        mPoolerManager = poolerGo.AddComponent<PoolerManager>();
+        mPoolerManager.SetPooler(poolerGo);
         return this;
     }
     /// <summary>
@@ -196,9 +196,9 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public IEnumerator DelayDo(Action action, float delaySeconds = 0.0f)
     {
-        IEnumerator st = OnDelayDo(action, delaySeconds);
-        StartCoroutine(st);
-        return st;
+        IEnumerator routine = OnDelayDo(action, delaySeconds);
+        StartCoroutine(routine);
+        return routine;
     }
     private IEnumerator OnDelayDo(Action action, float delaySeconds = 0.0f)
     {
