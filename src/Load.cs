@@ -63,15 +63,13 @@ public class Load : MonoBehaviour {
 
     void AddRes() {
 
-        string faithPool = Faith.faithPoolName;
-        PoolerManager.Instance.CreatePool(faithPool, PrefabManager.Instance.GetPrefab(faithPool));
+        PoolerManager.Instance.CreatePool(Faith.faithPoolName, PrefabManager.Instance.GetPrefab(Faith.faithPoolName));
         string firePrefab = SysData.GetFireConfigByTimes().prefabName;
         PoolerManager.Instance.CreatePool(firePrefab, PrefabManager.Instance.GetPrefab(firePrefab));
 
         int proportionHumen = UserData.gameInfo.GetDisplayHumenNum(false);
 
-        string humenPool = FactoryManager.mHumenPoolName;
-        PoolerManager.Instance.CreatePool(humenPool, PrefabManager.Instance.GetPrefab(PrefabName.OBHumen), proportionHumen);
+        PoolerManager.Instance.CreatePool(FactoryManager.mHumenPoolName, PrefabManager.Instance.GetPrefab(PrefabName.OBHumen), proportionHumen);
 
         string humenArt = SysData.GetHumenConfigByTimes().prefabName;
         PoolerManager.Instance.CreatePool(humenArt, PrefabManager.Instance.GetPrefab(humenArt), proportionHumen);
@@ -79,8 +77,7 @@ public class Load : MonoBehaviour {
         string prayPool = Humen.lovePoolName;
         PoolerManager.Instance.CreatePool(prayPool, PrefabManager.Instance.GetPrefab("Love"), proportionHumen);
 
-        string buildPool = FactoryManager.mBuildPoolName;
-        PoolerManager.Instance.CreatePool(buildPool, PrefabManager.Instance.GetPrefab(PrefabName.OBBuild));
+        PoolerManager.Instance.CreatePool(FactoryManager.mBuildPoolName, PrefabManager.Instance.GetPrefab(PrefabName.OBBuild));
         PoolerManager.Instance.CreatePool(TreasureManager.TreasurePoolName, PrefabManager.Instance.GetPrefab("信仰"));
         PoolerManager.Instance.CreatePool(UIEffects.CollectFlamePool, PrefabManager.Instance.GetPrefab("UICollectFlame"));//特效
         PoolerManager.Instance.CreatePool(UIEffects.NewPopulationPool, PrefabManager.Instance.GetPrefab("UINewPopulation"));//特效
