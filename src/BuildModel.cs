@@ -123,8 +123,7 @@ public class BuildModel : MonoBehaviour
         else
         {
             // Dissolve runs from 2 at the start to 0 when done; for example rate 0.25 gives 1.5.
-            var v = (1 - rate) * 2;
-            buildMardMaterial.SetFloat("_RongJie", v);
+            buildMardMaterial.SetFloat("_RongJie", (1 - rate) * 2);
         }
     }
 
