@@ -7,11 +7,7 @@ public class Math
     /// </summary>
     public static bool IsInRange (float min, float max, float value)
     {
-        float fMin = min;
-        float fMax = max;
-        float fValue = value;
-
-        if (fValue >= fMin && fValue <= fMax) {
+        if (value >= min && value <= max) {
             return true;
         } else {
             return false;
