@@ -8,7 +8,7 @@ public class MenuBtnEventHandler : MonoBehaviour, IPointerDownHandler, IPointerU
     public Animator animator;
     public AnimationClip downClip;
     private bool isPlaying;
-    private string fanxiang = "_反向";
+    private string reverseSuffix = "_反向";
 
     public void OnPointerDown(PointerEventData eventData)
     {
@@ -39,6 +39,6 @@ public class MenuBtnEventHandler : MonoBehaviour, IPointerDownHandler, IPointerU
         float valDelay = 1 - this.animator.GetAnimatorTransitionInfo(0).normalizedTime;
         this.isPlaying = false;
         // A state named downClip's name plus this suffix must exist in the animator.
-        this.animator.CrossFade(this.downClip.name + this.fanxiang, valDelay);
+        this.animator.CrossFade(this.downClip.name + this.reverseSuffix, valDelay);
     }
 }
