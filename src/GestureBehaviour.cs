@@ -28,7 +28,7 @@ public class GestureBehaviour : MonoBehaviour
     private Vector2 point;
     private List<Vector2> points = new List<Vector2>();
     private int vertexCount;
-    private GestureLibrary gl;
+    private GestureLibrary gestureLibrary;
     private Gesture gesture;
 
     private GestureResult result = new GestureResult();
@@ -42,7 +42,7 @@ public class GestureBehaviour : MonoBehaviour
 
     void Start()
     {
-        gl = GameManager.Instance.gestureLibrary;
+        gestureLibrary = GameManager.Instance.gestureLibrary;
 
         AddEventListener();
 
@@ -87,7 +87,7 @@ public class GestureBehaviour : MonoBehaviour
                 if (points.Count > minimumPointsToRecognize)
                 {
                     gesture = new Gesture(points, string.Empty);
-                    gesture.Recognize(gl, result, useProtractor);
+                    gesture.Recognize(gestureLibrary, result, useProtractor);
                 }
                 else
                 {
