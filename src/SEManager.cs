@@ -62,7 +62,7 @@ public class SEManager : MonoBehaviour {
         // a wait of 0.7.
         float curtime = UserData.gameInfo.GetCurGameTime();
         float newtime = Mathf.Ceil(curtime);
-        string tempName = name;
+        string baseName = name;
         // Random.Range with ints excludes the maximum, so order is 1, 2 or 3.
         int order = UnityEngine.Random.Range(1, 4);
 
@@ -75,7 +75,7 @@ public class SEManager : MonoBehaviour {
             {
                 // Plays the numbered variant and the base name together, each on its own control.
                 Play(name, name);
-                Play(tempName, tempName);
+                Play(baseName, baseName);
                 paraseSequence = null;
             });
 
@@ -229,8 +229,7 @@ public class SEManager : MonoBehaviour {
     /// <returns></returns>
     public AudioControl Play(AudioClipName clipName,string controlName,float jumpTime = 0.0f)
     {
-        AudioControl ctrl = GetAudioControl(controlName).ReUse().SetAudioClip(AudioManager.Instance.GetAudioClip(clipName)).PlayOnce(jumpTime);
-        return ctrl;
+        return GetAudioControl(controlName).ReUse().SetAudioClip(AudioManager.Instance.GetAudioClip(clipName)).PlayOnce(jumpTime);
     }
 
     /// <summary>
@@ -241,13 +240,11 @@ public class SEManager : MonoBehaviour {
     /// <returns></returns>
     public AudioControl Play(string clipName, string controlName,float jumpTime = 0.0f)
     {
-        AudioControl ctrl = GetAudioControl(controlName).ReUse().SetAudioClip(AudioManager.Instance.GetAudioClip(clipName)).PlayOnce(jumpTime);
-        return ctrl;
+        return GetAudioControl(controlName).ReUse().SetAudioClip(AudioManager.Instance.GetAudioClip(clipName)).PlayOnce(jumpTime);
     }
     private AudioControl PlayLoop(AudioClipName clipName, string controlName)
     {
-        AudioControl ctrl = GetAudioControl(controlName).ReUse().SetAudioClip(AudioManager.Instance.GetAudioClip(clipName)).PlayLoop();
-        return ctrl;
+        return GetAudioControl(controlName).ReUse().SetAudioClip(AudioManager.Instance.GetAudioClip(clipName)).PlayLoop();
     }
     /// <summary>
     /// Adds a new AudioControl component to this GameObject for each unknown name; names are never
