@@ -57,8 +57,7 @@ public class BGMSource : MonoBehaviour
 
         bgmManager.SetLevel2AndLevel3(this,clip.name);
         // Throws if the clip name is shorter than two characters.
-        string a = clip.name.Substring(0,2);
-        bgmManager.SetBadSource(this, a);
+        bgmManager.SetBadSource(this, clip.name.Substring(0,2));
     }
     public void SetLevelClip(AudioClip clip)
     {
