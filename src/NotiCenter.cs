@@ -77,10 +77,9 @@ public class NotiCenter
         // Only levels 1 through 10 are cleared, the same range that dispatch by NCEvent visits.
         for (int i = 1, imax = 11; i < imax; i++)
         {
-            int k = i;
-            if (mEventListerners.ContainsKey(k) && mEventListerners[k].ContainsKey(t))
+            if (mEventListerners.ContainsKey(i) && mEventListerners[i].ContainsKey(t))
             {
-                mEventListerners[k].Remove(t);
+                mEventListerners[i].Remove(t);
             }
         }
     }
@@ -99,27 +98,24 @@ public class NotiCenter
     public static void DispatchEvent(int type, int eLv, JsonData data = null)
     {
 
-        int k = eLv;
-        int t = type;
-
-        if (!mEventListerners.ContainsKey(k)) {
+        if (!mEventListerners.ContainsKey(eLv)) {
             return;
         }
 
-        if (!mEventListerners[k].ContainsKey(t)) {
+        if (!mEventListerners[eLv].ContainsKey(type)) {
             return;
         }
 
-        if (mEventListerners[k][t] == null) {
+        if (mEventListerners[eLv][type] == null) {
             return;
         }
 
         // Works on a snapshot, so listeners added or removed during this dispatch do not change
         // the current pass.
-        Delegate[] item = mEventListerners[k][t].GetInvocationList();
+        Delegate[] listeners = mEventListerners[eLv][type].GetInvocationList();
 
-        for (int i = 0; i < item.Length; i++) {
-            CallBack del = item [i] as CallBack;
+        for (int i = 0; i < listeners.Length; i++) {
+            CallBack del = listeners [i] as CallBack;
             if (del == null)
                 continue;
             // Skips callbacks whose target prints as "null", as a destroyed Unity object does; a
