@@ -68,7 +68,7 @@ public static class Utility {
             for (int j = 0; j < result.width; ++j) {
                 // Normalised UVs sample the left and bottom edge of each texel, so the last row
                 // and column never reach 1.0.
-                Color newColor = source.GetPixelBilinear((float)j / (float)result.width, (float)i / (float)result.height);
+                Color newColor = source.GetPixelBilinear((float)j / result.width, (float)i / result.height);
                 result.SetPixel(j, i, newColor);
             }
         }
@@ -83,9 +83,7 @@ public static class Utility {
         // cameras must exist; z comes from the canvas anchor so the point sits on the UI plane.
         Vector3 screenPoint = Camera.main.WorldToScreenPoint(worldGo.position);
         Vector3 worldpoint = canvas.worldCamera.ScreenToWorldPoint(screenPoint);
-        Vector3 vec = new Vector3(worldpoint.x, worldpoint.y, canvas.GetComponent<RectTransform>().anchoredPosition3D.z);
-
-        return vec;
+        return new Vector3(worldpoint.x, worldpoint.y, canvas.GetComponent<RectTransform>().anchoredPosition3D.z);
     }
 
     // 获取屏幕点的UI平面点
@@ -93,8 +91,8 @@ public static class Utility {
         Vector2 mousePos = Vector2.zero;
         // Looks up a GameObject named exactly "Canvas"; if none exists this throws, and a failed
         // projection returns Vector2.zero.
-        Canvas par = GameObject.Find("Canvas").GetComponent<Canvas>();
-        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(par.transform as RectTransform, new Vector2(Input.mousePosition.x, Input.mousePosition.y), par.worldCamera, out mousePos)) {
+        Canvas canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
+        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, new Vector2(Input.mousePosition.x, Input.mousePosition.y), canvas.worldCamera, out mousePos)) {
             Debug.Log(mousePos);
         }
         return mousePos;
@@ -130,8 +128,7 @@ public static class Utility {
         Vector2 v2 = new Vector2(Screen.width, Screen.height);
         // Shifts the origin to the screen centre; on a 1920x1080 screen the centre maps to (0,0)
         // and the top-right corner to (960,540).
-        Vector2 v3 = new Vector2(v.x - v2.x * 0.5f, v.y - v2.y * 0.5f);
-        return v3;
+        return new Vector2(v.x - v2.x * 0.5f, v.y - v2.y * 0.5f);
     }
 
     public static Vector2 ClampPointToRect(Vector2 point, Rect rect) {
@@ -143,8 +140,7 @@ public static class Utility {
         // An empty string throws here, because s[0] is read before any length check.
         if (s.Length == 1)
             return s[0].ToString().ToUpper();
-        string str = s[0].ToString().ToUpper() + s.Substring(1, s.Length - 1);
-        return str;
+        return s[0].ToString().ToUpper() + s.Substring(1, s.Length - 1);
     }
 
     // 是编辑器
@@ -161,8 +157,7 @@ public static class Utility {
         int g = Mathf.RoundToInt(color.g * 255.0f);
         int b = Mathf.RoundToInt(color.b * 255.0f);
         int a = Mathf.RoundToInt(color.a * 255.0f);
-        string hex = string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", r, g, b, a);
-        return hex;
+        return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", r, g, b, a);
     }
 
     // 16进制字符串转Color
@@ -213,8 +208,7 @@ public static class Utility {
         if (string.IsNullOrEmpty(s)) {
             return 0;
         }
-        float x = float.Parse(s);
-        return x;
+        return float.Parse(s);
     }
 
     // 浮点类型扩大1000倍, 传入1.2356789f, 返回 1235
