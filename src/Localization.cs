@@ -59,18 +59,17 @@ public class Localization  {
 
     static void Load( int language)
     {
-        int key = language;
-        if (mLanTextDic.ContainsKey(key))
+        if (mLanTextDic.ContainsKey(language))
         {
-            mLocalizationText = mLanTextDic[key];
+            mLocalizationText = mLanTextDic[language];
         }
         else
         {
-            string path = "Data/Localization/" + Enum.GetName(typeof(Language), (Language)key);
+            string path = "Data/Localization/" + Enum.GetName(typeof(Language), (Language)language);
             TextAsset txt = Utility.Load<TextAsset>(path);
             JsonData jd= JsonMapper.ToObject(txt.text);
              mLocalizationText = JsonMapper.ToObject<LocalizationText>(jd.ToJson());
-            mLanTextDic.Add(key, mLocalizationText);
+            mLanTextDic.Add(language, mLocalizationText);
         }
     }
 
@@ -78,9 +77,8 @@ public class Localization  {
     {
         string keyStr = Enum.GetName(typeof(TextType), key);
         Type type = text.GetType();
-        FieldInfo sd = type.GetField(keyStr);
-        string value = (string)sd.GetValue(text);
-        return value;
+        FieldInfo field = type.GetField(keyStr);
+        return (string)field.GetValue(text);
     }
 
     /// <summary>
