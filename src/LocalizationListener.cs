@@ -22,7 +22,7 @@ public class LocalizationListener :  MonoBehaviour
 
     void OnChangeLanguage()
     {
-        if (mText!=null&&((int)key)!=0)
+        if (mText!=null&&((int)key)!=(int)TextType.None)
         {
             mText.text = Localization.GetValue(key);
         } 
