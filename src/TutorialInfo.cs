@@ -164,8 +164,7 @@ public class TutorialInfo
         // actually finished even when the tutorial was skipped.
         if (tutorial == 8)
         {
-            var num = PlayerPrefs.GetInt(Config.GetKey("TutorialInfo_isDoneTutorial" + tutorial));
-            return (num != 0);
+            return (PlayerPrefs.GetInt(Config.GetKey("TutorialInfo_isDoneTutorial" + tutorial)) != 0);
         }
 
         // Skipping or finishing all makes every other tutorial report done regardless of its own
@@ -180,9 +179,7 @@ public class TutorialInfo
             return true;
         }
 
-        var num2 = PlayerPrefs.GetInt(Config.GetKey("TutorialInfo_isDoneTutorial" + tutorial));
-
-        return (num2 != 0);
+        return (PlayerPrefs.GetInt(Config.GetKey("TutorialInfo_isDoneTutorial" + tutorial)) != 0);
     }
 
     // 直接完成所有流程
