@@ -115,12 +115,12 @@ public class UIMain : MonoBehaviour
         }
     }
     private void SetStreamlineBtn() {
-        int num = PlayerPrefs.GetInt("StreamlineMode");
+        int mode = PlayerPrefs.GetInt("StreamlineMode");
         // Restores the saved layout without animating: 0 leaves the button as is, 1 turns it 180
         // degrees and puts panels 0 to 2 where StreamlineMode sends them. This relies on
         // PlayerPrefs defaulting to 0 when the key is missing.
-        btns[0].transform.Rotate(Vector3.forward * num * 180);
-        if (num == 1)
+        btns[0].transform.Rotate(Vector3.forward * mode * 180);
+        if (mode == 1)
         {
             bodys[0].anchoredPosition = Vector2.up*bodyDistanceUp;
             bodys[1].anchoredPosition = Vector2.down*bodyDistance;
@@ -251,13 +251,13 @@ public class UIMain : MonoBehaviour
         UseSign();
 
         float duration = 1;
-        string signSnName = (name + "Sign").ToUpper0();
+        string signSpriteName = (name + "Sign").ToUpper0();
 
         // Kills any running tweens on the image before starting again, so a quick second sign does
         // not let the old OnComplete hide the new image.
         drawedSignImg.DOKill();
         drawedSignImg.transform.DOKill();
-        drawedSignImg.sprite = SpriteManager.Instance.GetSprite(signSnName);
+        drawedSignImg.sprite = SpriteManager.Instance.GetSprite(signSpriteName);
         drawedSignImg.SetNativeSize();
         drawedSignImg.gameObject.SetActive(true);
         drawedSignImg.transform.localScale = Vector3.zero;
@@ -367,8 +367,8 @@ public class UIMain : MonoBehaviour
     }
 
     private void OnStreamlineBtn() {
-        int num = PlayerPrefs.GetInt("StreamlineMode");
-        if (num == 0)
+        int mode = PlayerPrefs.GetInt("StreamlineMode");
+        if (mode == 0)
         {
             StreamlineMode();
         }
@@ -426,8 +426,8 @@ public class UIMain : MonoBehaviour
     /// In compact mode panels 0 to 2 stay off screen, so only panel 3 comes back.
     /// </summary>
     public void ShowBody() {
-        int num = PlayerPrefs.GetInt("StreamlineMode");
-        if (num == 0)
+        int mode = PlayerPrefs.GetInt("StreamlineMode");
+        if (mode == 0)
         {
             bodys[0].DOAnchorPos(Vector2.zero,showTime).SetUpdate(true);
             bodys[1].DOAnchorPos(Vector2.zero,showTime).SetUpdate(true);
@@ -442,8 +442,8 @@ public class UIMain : MonoBehaviour
     /// Returns panel 3's tween so callers can wait for the slide-out before closing.
     /// </summary>
     private Tweener HideBody() {
-        int num = PlayerPrefs.GetInt("StreamlineMode");
-        if (num == 0)
+        int mode = PlayerPrefs.GetInt("StreamlineMode");
+        if (mode == 0)
         {
             bodys[0].DOAnchorPos(Vector2.up*bodyDistanceUp,showTime).SetUpdate(true);
             bodys[1].DOAnchorPos(Vector2.down*bodyDistance,showTime).SetUpdate(true);
