@@ -95,12 +95,12 @@ public class UIMenu : MonoBehaviour
     /// </summary>
     private void UpdateCameraPos()
     {
-        var temp = Camera.main.transform.position;
+        var cameraPos = Camera.main.transform.position;
         var v2 = content.anchoredPosition * -1f;
 
         var x = v2.x / scaleValueV2ToV3;
         var z = v2.y / scaleValueV2ToV3;
-        Camera.main.transform.position = new Vector3(x + cameraStartV3.x, temp.y, z + cameraStartV3.z);
+        Camera.main.transform.position = new Vector3(x + cameraStartV3.x, cameraPos.y, z + cameraStartV3.z);
     }
 
     /// <summary>
