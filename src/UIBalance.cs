@@ -82,10 +82,10 @@ public class UIBalance : MonoBehaviour
     }
     private void CalcFoodAndPop()
     {
-        float fep = UserData.gameInfo.GetFoodExponent(true);
-        Calc(fep);
+        float foodExponent = UserData.gameInfo.GetFoodExponent(true);
+        Calc(foodExponent);
         // 小于0.4算饥饿
-        if (fep < 0.4f)
+        if (foodExponent < 0.4f)
         {
             UserData.skillMap.OnHunger();
         }
@@ -98,7 +98,7 @@ public class UIBalance : MonoBehaviour
         {
             // Only applies once the "light" faith is unlocked; at 0.75 or below the skill is
             // switched off.
-            if (fep > 0.75f)
+            if (foodExponent > 0.75f)
             {
                 // 触发技能
                 UserData.skillMap.OnOpenUpdateInfestationTog();
@@ -110,7 +110,7 @@ public class UIBalance : MonoBehaviour
             }
         }
         // 尝试触发蝗灾
-        UserData.endingInfo.TriggerLocust(fep, -1);
+        UserData.endingInfo.TriggerLocust(foodExponent, -1);
     }
     private void OnSafeChangeEvent(JsonData data)
     {
@@ -130,10 +130,10 @@ public class UIBalance : MonoBehaviour
     }
     private void CalcHealthAndPop()
     {
-        float hep = UserData.gameInfo.GetMedicalExponent(true);
-        Calc(hep);
+        float healthExponent = UserData.gameInfo.GetMedicalExponent(true);
+        Calc(healthExponent);
         // 保持健康状态
-        if (hep < 0.4f)
+        if (healthExponent < 0.4f)
         {
             UserData.skillMap.OnDisease();
         }
@@ -160,9 +160,9 @@ public class UIBalance : MonoBehaviour
     }
     private void CalcGreeningAndPollution()
     {
-        float ep = UserData.gameInfo.GetPollutionExponent(true);
+        float pollutionExponent = UserData.gameInfo.GetPollutionExponent(true);
         // The beast toggle is set before the gauge redraw and reads the unclamped exponent.
-        if (ep > 0.75)
+        if (pollutionExponent > 0.75)
         {
             UserData.skillMap.SetIsUpdateBeastTog(true);
         }
@@ -170,9 +170,9 @@ public class UIBalance : MonoBehaviour
         {
             UserData.skillMap.SetIsUpdateBeastTog(false);
         }
-        Calc(ep);
+        Calc(pollutionExponent);
         // 尝试触发灭世
-        UserData.endingInfo.TriggerLocust(-1, ep);
+        UserData.endingInfo.TriggerLocust(-1, pollutionExponent);
     }
     private void OnEconomicChangeEvent(JsonData data)
     {
