@@ -155,12 +155,12 @@ public class UISkills : MonoBehaviour {
             threatGo.transform.localScale = Vector3.zero;
 
             // 弹出教程
-            if( !UserData.tutorialInfo.IsDoneTutorial(9) ) {
+            if( !UserData.tutorialInfo.IsDoneTutorial((int)TutorialTyep.Tutorial9) ) {
                 // Tutorial 9 opens after the icon finishes scaling in and is marked done so it
                 // shows only once.
                 threatGo.transform.DOScale(Vector3.one, 1).OnComplete(delegate () {
                     UICanvas.Instance.GetUIComponent<UIMain>().uiTutorial.Show(TutorialTyep.Tutorial9);
-                    UserData.tutorialInfo.DoneTutorial(9);
+                    UserData.tutorialInfo.DoneTutorial((int)TutorialTyep.Tutorial9);
                 });
             } else {
                 threatGo.transform.DOScale(Vector3.one, 1);
