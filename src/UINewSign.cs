@@ -199,7 +199,7 @@ public class UINewSign : MonoBehaviour
             else if (index == 1)
             {
                 UICanvas.Instance.GetUIComponent<UIMain>().uiTutorial.Show(TutorialTyep.Tutorial7);
-                UserData.tutorialInfo.DoneTutorial(7);
+                UserData.tutorialInfo.DoneTutorial((int)TutorialTyep.Tutorial7);
             }
         });
     }
