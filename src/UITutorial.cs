@@ -153,7 +153,7 @@ public class UITutorial : MonoBehaviour
 
                 if (!isShowTip)
                 {
-                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType(0);
+                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType((int)NegType.Love);
 
                     // Line height from the negative icon's screen point. For example,
                     // Config.height 1920 and sp.y 200 give 960 - 300 + 200 = 860.
@@ -170,7 +170,7 @@ public class UITutorial : MonoBehaviour
 
                 if (!isShowTip)
                 {
-                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType(1);
+                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType((int)NegType.Hunger);
 
                     float height = Config.height / 2 - 300 + sp.y;
 
@@ -185,7 +185,7 @@ public class UITutorial : MonoBehaviour
 
                 if (!isShowTip)
                 {
-                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType(2);
+                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType((int)NegType.Ray);
 
                     float height = Config.height / 2 - 300 + sp.y;
 
@@ -200,7 +200,7 @@ public class UITutorial : MonoBehaviour
 
                 if (!isShowTip)
                 {
-                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType(3);
+                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType((int)NegType.Disease);
 
                     float height = Config.height / 2 - 300 + sp.y;
 
@@ -215,7 +215,7 @@ public class UITutorial : MonoBehaviour
 
                 if (!isShowTip)
                 {
-                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType(4);
+                    Vector2 sp = FactoryManager.Instance.humenFactory.GetNegativeScreenPointByType((int)NegType.Gold);
 
                     float height = Config.height / 2 - 300 + sp.y;
 
