@@ -69,7 +69,7 @@ public class UICanvas : MonoBehaviour
         GameObject prefab = PrefabManager.Instance.GetPrefab(windowName);
         if (prefab != null)
         {
-            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            GameObject go = GameObject.Instantiate(prefab);
             // Windows are named after their prefab so later Find calls can reuse them instead of
             // creating copies.
             go.transform.SetParent(this.transform);
