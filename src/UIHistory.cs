@@ -57,10 +57,10 @@ public class UIHistory : MonoBehaviour
         UITool.AddBtnsLisener(btns, OnBtnClick);
 
         Dictionary<string, SysHistroyConfig> dataDic = SysData.GetHistoryMap();
-        GameObject tempGo = PrefabManager.Instance.GetPrefab(historyCell);
+        GameObject cellPrefab = PrefabManager.Instance.GetPrefab(historyCell);
         foreach (var item in dataDic)
         {
-            GameObject historyCellGo = Instantiate(tempGo);
+            GameObject historyCellGo = Instantiate(cellPrefab);
             historyCellGo.transform.SetParent(content);
             historyCellGo.transform.localScale = Vector3.one;
 
