@@ -42,8 +42,8 @@ public class UITip : MonoBehaviour {
     }
 
     private void MsgTip(string msg, int type) {
-        RectTransform rtf = bgs[(int)type];
-        texts[(int)type].text = msg;
+        RectTransform rtf = bgs[type];
+        texts[type].text = msg;
 
         // Left
         float w = rtf.sizeDelta.x;
@@ -64,8 +64,8 @@ public class UITip : MonoBehaviour {
     }
 
     private void AchieTip(string msg, int type, SysAchievementConfig achievementConfig) {
-        RectTransform rtf = bgs[(int)type];
-        texts[(int)type].text = "完成成就" + achievementConfig.typeName + achievementConfig.levelName;
+        RectTransform rtf = bgs[type];
+        texts[type].text = "完成成就" + achievementConfig.typeName + achievementConfig.levelName;
         rewardsText.text = achievementConfig.rewardsDescribe;
 
         if( !string.IsNullOrEmpty( achievementConfig.picName ) ) {
@@ -78,9 +78,9 @@ public class UITip : MonoBehaviour {
             // With no picture set, the achievement's condition must include build.id so a 3D model
             // of that building can be shown instead.
             int id = achievementConfig.doneCondition["build"]["id"];
-            SysBuildConfig sbc = SysData.GetBuildConfigById(id);
+            SysBuildConfig buildConfig = SysData.GetBuildConfigById(id);
 
-            GameObject prefab = PrefabManager.Instance.GetModel(sbc.prefabName);
+            GameObject prefab = PrefabManager.Instance.GetModel(buildConfig.prefabName);
             modelGo = Instantiate<GameObject>(prefab);
             modelGo.transform.SetParent(rtf.transform);
             modelGo.transform.localPosition = new Vector3(0, 0, prefab.transform.position.z);
@@ -104,8 +104,8 @@ public class UITip : MonoBehaviour {
     }
 
     private void HistTip(string msg, int type, SysHistroyConfig histroyConfig) {
-        RectTransform rtf = bgs[(int)type];
-        texts[(int)type].text = "解锁历史大事件:" + histroyConfig.name;
+        RectTransform rtf = bgs[type];
+        texts[type].text = "解锁历史大事件:" + histroyConfig.name;
         pic.sprite = SpriteManager.Instance.GetSprite( histroyConfig.picUrl );
         pic.SetNativeSize();
 
