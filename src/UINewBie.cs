@@ -65,11 +65,11 @@ public class UINewbie : MonoBehaviour
                 textCom = go.GetComponent<Text>();
                 textCom.text = str[i];
             }
-            var sfa = textCom.DOFade(1f, 1f).SetDelay(i* 1f);
+            var fade = textCom.DOFade(1f, 1f).SetDelay(i* 1f);
             // Clicks are ignored until the last line has finished fading in.
             if (i == str.Length - 1)
             {
-                sfa.OnComplete(() =>
+                fade.OnComplete(() =>
                 {
                     isCanShowGetFaith = true;
                 });
@@ -79,8 +79,8 @@ public class UINewbie : MonoBehaviour
 
     private void ShowGetFaith()
     {
-        var num = textLayout.childCount;
-        for (var i = 0; i < num; i++)
+        var count = textLayout.childCount;
+        for (var i = 0; i < count; i++)
         {
             var text = textLayout.GetChild(i).GetComponent<Text>();
             text.DOFade(0f, 1f);
@@ -90,10 +90,10 @@ public class UINewbie : MonoBehaviour
         // The faith count is changed by -2 here. The two entries of 1 passed to the flame effect
         // give two collect effects.
         UserData.gameInfo.UpdateFaithNum(-2);
-        var effectjson = new List<int>();
-        effectjson.Add(1);
-        effectjson.Add(1);
-        UIEffects.Instance.PlayCollectFlameEffect(effectjson);
+        var carryFaithNums = new List<int>();
+        carryFaithNums.Add(1);
+        carryFaithNums.Add(1);
+        UIEffects.Instance.PlayCollectFlameEffect(carryFaithNums);
     }
 
     /// <summary>
