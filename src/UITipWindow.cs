@@ -64,16 +64,16 @@ public class UITipWindow : MonoBehaviour
 
             for (int i = 0; i < ds.Length; i++)
             {
-                TipCallBack handlers = ds[i] as TipCallBack;
-                if (handlers == null)
+                TipCallBack handler = ds[i] as TipCallBack;
+                if (handler == null)
                     continue;
 
                 // Skips handlers whose target prints as "null", which is how a destroyed Unity
                 // object reports itself; a static method has no target.
-                if (handlers.Target != null && handlers.Target.ToString() == "null")
+                if (handler.Target != null && handler.Target.ToString() == "null")
                     continue;
 
-                handlers();
+                handler();
             }
         }
     }
@@ -86,14 +86,14 @@ public class UITipWindow : MonoBehaviour
 
             for (int i = 0; i < ds.Length; i++)
             {
-                TipCallBack handlers = ds[i] as TipCallBack;
-                if (handlers == null)
+                TipCallBack handler = ds[i] as TipCallBack;
+                if (handler == null)
                     continue;
 
-                if (handlers.Target != null && handlers.Target.ToString() == "null")
+                if (handler.Target != null && handler.Target.ToString() == "null")
                     continue;
 
-                handlers();
+                handler();
             }
         }
     }
