@@ -157,7 +157,7 @@ public class UITipCtrl : MonoBehaviour
             achiePic.gameObject.SetActive(false);
 
             // Requires doneCondition to hold build.id when the achievement has no picture.
-            int id = (int)(achievementConfig.doneCondition["build"]["id"]);
+            int id = achievementConfig.doneCondition["build"]["id"];
             SysBuildConfig buildConfig = SysData.GetBuildConfigById(id);
 
             GameObject go = PrefabManager.Instance.GetModel(buildConfig.prefabName);
