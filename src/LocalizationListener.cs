@@ -22,7 +22,7 @@ public class LocalizationListener :  MonoBehaviour
 
     void OnChangeLanguage()
     {
-        if (mText!=null&&((int)key)!=(int)TextType.None)
+        if (mText!=null&&key!=TextType.None)
         {
             mText.text = Localization.GetValue(key);
         } 
